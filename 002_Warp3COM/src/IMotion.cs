@@ -1,4 +1,3 @@
-using Method.Common;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -224,7 +224,7 @@ namespace Warp3Core
             // The finaliser only drops the lock and traces. Library release is left to the
             // disposal singleton.
             LockObject = null;
-            TraceMsg(MagellanTraceMsgLevel.Axis, "Magellan core instance '{0}' (lock count {1}) finalizing.",
+            TraceMsg(MagellanTraceMsgLevel.AxisVerbose, "Magellan core instance '{0}' (lock count {1}) finalizing.",
                 Name, StaticLibraryDisposal.Instance.LockCount);
         }
 
@@ -393,7 +393,7 @@ namespace Warp3Core
             }
 
             // Emit command processing timing-specific verbose trace for motion lib calls
-            TraceMsg(MagellanTraceMsgLevel.Axis, LastCommandErrorFuncName +
+            TraceMsg(MagellanTraceMsgLevel.AxisVerbose, LastCommandErrorFuncName +
                 (((args != null) && (args.Length > 0)) ? DefaultParamString(formatCode, args) : formatCode)
                 + ", " + durationString + LastCommandErrorMessage);
             return trace; // allow deriv classes to dig into the stack as needed

@@ -1,11 +1,9 @@
-using Magellan;
 using System;
 using System.Runtime.InteropServices;
-using Warp3Core.Log;
 
 namespace Warp3Core
 {
-    public abstract partial class Magellan : Message
+    public abstract partial class Magellan
     {
         #region PMD Methods
 

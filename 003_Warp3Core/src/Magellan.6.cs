@@ -4,6 +4,13 @@ namespace Warp3Core
 {
     public abstract partial class Magellan
     {
+        /// <summary>
+        /// Native values of SetActualPositionUnits (StepsOrCounts is PMDPositionUnitsEncoder).
+        /// </summary>
+        public enum PMDActualPositionUnits : ushort
+        {
+            StepsOrCounts = 0
+        }
         public enum PMDEventAction : ushort
         {
             None = 0,
@@ -113,6 +120,10 @@ namespace Warp3Core
         {
             PMDFoldbackContinuousCurrentLimit,
             PMDFoldbackI2tThreshold
+        }
+        public enum PMDGearMaster : ushort
+        {
+            Master = 0
         }
         /// <summary>
         /// The values are not in letter order, because TypeB is 0 and TypeA is 1.
@@ -414,7 +425,8 @@ namespace Warp3Core
             StepOutputInvert = 2048,
             MotorDirection = 4096,
             EnableIn = 8192,
-            FaultOut = 16384
+            FaultOut = 16384,
+            EmergencyStop = 32768
         }
         public enum PMDStopMode : ushort
         {

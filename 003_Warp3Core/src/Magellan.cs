@@ -8,8 +8,6 @@ namespace Warp3Core
   using System.Threading;
   using System.Windows.Forms;
 
-  using global::Warp3Core.mmcWarp3;
-
   /// <summary>
   /// Defines the Magellan class for interfacing with the Magellan motion control library.
   /// </summary>
@@ -41,16 +39,6 @@ namespace Warp3Core
     #region Fields
 
     /// <summary>
-    /// Static, so one module handle is shared by every Magellan instance in the process.
-    /// IntPtr.Zero (0) means no module is currently held. This is the value LoadLibrary returns and
-    /// FreeLibrary takes.
-    /// </summary>
-    private static nint magellanLibraryHandle;
-    /// <summary>
-    /// Static, so every instance sees the same path.
-    /// </summary>
-    protected static string tempUMBinPath;
-    /// <summary>
     /// Held per instance, so timings from one instance never mix with another's.
     /// </summary>
     private Stopwatch commandStopwatch;
@@ -58,16 +46,6 @@ namespace Warp3Core
     /// Per-instance axis handle; derived classes read it directly because it is protected.
     /// </summary>
     protected MagellanAxisHandle axisHandle;
-    /// <summary>
-    /// Static, so it is shared by all instances; a later assignment replaces the value for every
-    /// instance.
-    /// </summary>
-    private static DateTime ctorDateTime;
-    /// <summary>
-    /// A static field rather than a const, so it is set at run time and shared by every instance.
-    /// The TCP and UDP open calls reference it in their seealso tags as the port to pass.
-    /// </summary>
-    protected internal static uint DEFAULT_ETHERNET_PORT;
 
     #endregion Fields
 

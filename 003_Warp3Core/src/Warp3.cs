@@ -102,15 +102,15 @@ namespace Warp3Core
         /// </summary>
         protected static Dictionary<Magellan.PMDEventMask, MMAxisMotionResult> _eventTestDict = new Dictionary<Magellan.PMDEventMask, MMAxisMotionResult>()
                                                                                                 {
-                                                                                                    { Magellan.PMDEventMask.MotionError, MMAxisMotionResult.EndOfTravel },
-                                                                                                    { Magellan.PMDEventMask.NegativeLimit, MMAxisMotionResult.EndOfTravel },
-                                                                                                    { Magellan.PMDEventMask.PositiveLimit, MMAxisMotionResult.EndOfTravel },
-                                                                                                    { Magellan.PMDEventMask.OvertemperatureFault, MMAxisMotionResult.HotDrive },
-                                                                                                    { Magellan.PMDEventMask.DriveDisabled, MMAxisMotionResult.Disabled },
-                                                                                                    { Magellan.PMDEventMask.CurrentFoldback, MMAxisMotionResult.Stall },
-                                                                                                    { Magellan.PMDEventMask.CommutationError, MMAxisMotionResult.Exception },
-                                                                                                    { Magellan.PMDEventMask.BusVoltageFault, MMAxisMotionResult.Exception },
-                                                                                                    { Magellan.PMDEventMask.InstructionError, MMAxisMotionResult.Exception }
+                                                                                                    { Magellan.PMDEventMask.MotionError, MMAxisMotionResult.MotionError },
+                                                                                                    { Magellan.PMDEventMask.InNegativeLimit, MMAxisMotionResult.MotionError },
+                                                                                                    { Magellan.PMDEventMask.InPositiveLimit, MMAxisMotionResult.MotionError },
+                                                                                                    { Magellan.PMDEventMask.OvertemperatureFault, MMAxisMotionResult.OverTemperature },
+                                                                                                    { Magellan.PMDEventMask.DriveDisabled, MMAxisMotionResult.OutputDisabled },
+                                                                                                    { Magellan.PMDEventMask.CurrentFoldback, MMAxisMotionResult.OverCurrent },
+                                                                                                    { Magellan.PMDEventMask.CommutationError, MMAxisMotionResult.UndefinedError },
+                                                                                                    { Magellan.PMDEventMask.BusVoltageFault, MMAxisMotionResult.UndefinedError },
+                                                                                                    { Magellan.PMDEventMask.InstructionError, MMAxisMotionResult.UndefinedError }
                                                                                                 };
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Warp3Core
                                                                                             {
                                                                                                 { MMAxisMoveProfile.SCurve, Magellan.PMDProfileMode.SCurve },
                                                                                                 { MMAxisMoveProfile.Trapezoidal, Magellan.PMDProfileMode.Trapezoidal },
-                                                                                                { MMAxisMoveProfile.Impulse, Magellan.PMDProfileMode.VelocityContouring }
+                                                                                                { MMAxisMoveProfile.VelocityContouring, Magellan.PMDProfileMode.VelocityContouring }
                                                                                             };
         #endregion Data tables
 
@@ -157,7 +157,7 @@ namespace Warp3Core
 
         private double _autoMotionTimeoutExtraTime = 1.0;
 
-        private MMAxisMotionResult _motionTimeoutResult = MMAxisMotionResult.EndOfTravel;
+        private MMAxisMotionResult _motionTimeoutResult = MMAxisMotionResult.MotionError;
 
         private int _moveToHomeMotionCompleteLoopIntervalMS = 200;
 
@@ -465,13 +465,13 @@ namespace Warp3Core
         /// </summary>
         public MMAxisMotionResult MotionResultFromMagellanErrorCode(Magellan.MagellanErrorCode errorCode, bool setLastErrorMessage = true)
         {
-            MMAxisMotionResult motionResult = MMAxisMotionResult.Exception;
+            MMAxisMotionResult motionResult = MMAxisMotionResult.UndefinedError;
             string message = "";
 
             switch (errorCode)
             {
                 case Magellan.MagellanErrorCode.OK:
-                    motionResult = MMAxisMotionResult.OK;
+                    motionResult = MMAxisMotionResult.OKReady;
                     break;
 
                 case Magellan.MagellanErrorCode.MP_InvalidMoveIntoLimit:
@@ -734,7 +734,7 @@ namespace Warp3Core
                     ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -826,29 +826,29 @@ namespace Warp3Core
 
             if (posLimitActiveLow)
             {
-                senseMask = senseMask | PMDSignalMask.PositiveLimitSense;
+                senseMask = senseMask | PMDSignalMask.PositiveLimit;
             }
             else
             {
-                senseMask = senseMask & ~PMDSignalMask.PositiveLimitSense;
+                senseMask = senseMask & ~PMDSignalMask.PositiveLimit;
             }
 
             if (negLimitActiveLow)
             {
-                senseMask = senseMask | PMDSignalMask.NegativeLimitSense;
+                senseMask = senseMask | PMDSignalMask.NegativeLimit;
             }
             else
             {
-                senseMask = senseMask & ~PMDSignalMask.NegativeLimitSense;
+                senseMask = senseMask & ~PMDSignalMask.NegativeLimit;
             }
 
             if (this.ConfigurationSettings.HallActiveLow)
             {
-                senseMask = senseMask | PMDSignalMask.Hall1Sense | PMDSignalMask.Hall2Sense | PMDSignalMask.Hall3Sense;
+                senseMask = senseMask | PMDSignalMask.HallA | PMDSignalMask.HallB | PMDSignalMask.HallC;
             }
             else
             {
-                senseMask = senseMask & ~PMDSignalMask.Hall1Sense & ~PMDSignalMask.Hall2Sense & ~PMDSignalMask.Hall3Sense;
+                senseMask = senseMask & ~PMDSignalMask.HallA & ~PMDSignalMask.HallB & ~PMDSignalMask.HallC;
             }
 
             this.SetSignalSense((ushort)senseMask);
@@ -1045,12 +1045,12 @@ namespace Warp3Core
                 this.SetSettleWindow((ushort)this.MmToCounts(this.ConfigurationSettings.SettleWindow));
                 this.SetTrackingWindow((ushort)this.MmToCounts(this.ConfigurationSettings.TrackingWindow));
 
-                this.SetActualPositionUnits(PMDActualPositionUnits.StepsOrCounts);
+                this.SetActualPositionUnits((ushort)PMDActualPositionUnits.StepsOrCounts);
 
                 this.SetStartVelocity(0);
-                this.SetEncoderSource(PMDEncoderSource.Encoder1);
+                this.SetEncoderSource((ushort)PMDEncoderSource.PMDEncoderSourceIncremental);
                 this.SetEncoderToStepRatio(1, 1);
-                this.SetGearMaster(PMDGearMaster.Master, 0);
+                this.SetGearMaster((ushort)PMDGearMaster.Master, 0);
                 this.SetGearRatio(0);
 
                 this.SetPositionLoop(PMDPositionLoop.PMDPL_Kp, this.ConfigurationSettings.Kp);
@@ -1174,9 +1174,9 @@ namespace Warp3Core
 
                     ushort senseWas = this.GetSignalSense();
                     // Ensure sensors are active-low.
-                    this.SetSignalSense((ushort)(senseWas & ~(ushort)PMDSignalMask.HomeSense));
+                    this.SetSignalSense((ushort)(senseWas & ~(ushort)PMDSignalMask.CaptureInput));
                     Magellan.PMDSignalMask status = this.GetSignalStatus();
-                    bitValue = ((ushort)status & (ushort)PMDSignalMask.Home) == 0;
+                    bitValue = ((ushort)status & (ushort)PMDSignalMask.CaptureInput) == 0;
 
                     this.SetSignalSense(senseWas);  // Restore last.
                 }
@@ -1281,7 +1281,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -1309,7 +1309,7 @@ namespace Warp3Core
         /// <param name="timeout">Optional timeout for the move operation.</param>
         private MMAxisMotionResult TestMotionComplete(Magellan.PMDActivityMask activityStatus, Magellan.PMDEventMask eventStatus, Magellan.PMDSignalMask signalStatus, DateTime? timeout = null, bool takeDefaultAction = true)
         {
-            MMAxisMotionResult motionResult = MMAxisMotionResult.OK;
+            MMAxisMotionResult motionResult = MMAxisMotionResult.OKReady;
 
             bool timedOut = false;
 
@@ -1320,19 +1320,19 @@ namespace Warp3Core
 
             if (IsEmergencyStop(signalStatus))
             {
-                motionResult = MMAxisMotionResult.EmergencyStop;
+                motionResult = MMAxisMotionResult.EmergenceStop;
             }
             else if ((eventStatus & (Magellan.PMDEventMask.CommutationError | Magellan.PMDEventMask.BusVoltageFault | Magellan.PMDEventMask.InstructionError)) != 0)
             {
-                motionResult = MMAxisMotionResult.Error;
+                motionResult = MMAxisMotionResult.Fault;
             }
             else if ((eventStatus & Magellan.PMDEventMask.MotionError) != 0)
             {
-                motionResult = MMAxisMotionResult.EndOfTravel;
+                motionResult = MMAxisMotionResult.MotionError;
             }
             else if ((eventStatus & Magellan.PMDEventMask.CurrentFoldback) != 0)
             {
-                motionResult = MMAxisMotionResult.Stall;
+                motionResult = MMAxisMotionResult.OverCurrent;
             }
             else if (timedOut)
             {
@@ -1340,11 +1340,11 @@ namespace Warp3Core
             }
             else if (IsInMotion(activityStatus))
             {
-                motionResult = MMAxisMotionResult.Busy;
+                motionResult = MMAxisMotionResult.InMotion;
             }
             else
             {
-                motionResult = MMAxisMotionResult.OK;
+                motionResult = MMAxisMotionResult.OKReady;
             }
 
             // On any failure the axis is stopped smoothly and its events and position error are
@@ -1354,11 +1354,11 @@ namespace Warp3Core
             {
                 switch (motionResult)
                 {
-                    case MMAxisMotionResult.EmergencyStop:
-                    case MMAxisMotionResult.Error:
-                    case MMAxisMotionResult.EndOfTravel:
-                    case MMAxisMotionResult.Stall:
-                    case MMAxisMotionResult.OperationCanceled:
+                    case MMAxisMotionResult.EmergenceStop:
+                    case MMAxisMotionResult.Fault:
+                    case MMAxisMotionResult.MotionError:
+                    case MMAxisMotionResult.OverCurrent:
+                    case MMAxisMotionResult.StopMotionFlag:
                         this.SetStopMode(PMDStopMode.SmoothStop);
                         this.Update();
                         System.Threading.Thread.Sleep(100);
@@ -1399,7 +1399,7 @@ namespace Warp3Core
         /// <returns>True if the limit is or becomes inactive.</returns>
         private bool BackOffLimitByCounts(bool posLimit, int velocityCounts, uint accelCounts, out MMAxisMotionResult motionResult)
         {
-            motionResult = MMAxisMotionResult.Exception;
+            motionResult = MMAxisMotionResult.UndefinedError;
 
             lock (this.LockObject)
             {
@@ -1483,7 +1483,7 @@ namespace Warp3Core
 
                             System.Threading.Thread.Sleep(_moveToHomeMotionCompleteLoopIntervalMS);
                         }
-                        while (motionResult == MMAxisMotionResult.Busy);
+                        while (motionResult == MMAxisMotionResult.InMotion);
 
                         failureMsg = motionResult.ToString();
                         eventStatus = this.GetEventStatus();
@@ -1492,7 +1492,7 @@ namespace Warp3Core
                         this.Update();
                         this.ClearStopMotionFlag();
 
-                        bMoveOffOfLimitSuccessful = (motionResult == MMAxisMotionResult.OK)
+                        bMoveOffOfLimitSuccessful = (motionResult == MMAxisMotionResult.OKReady)
                             && !IsOnLimit(posLimit, this.GetSignalStatus())
                             && ((eventStatus & PMDEventMask.Breakpoint1) != 0);
 
@@ -1542,7 +1542,7 @@ namespace Warp3Core
             this.LimitToMaxVelocity(ref velocity, ref accel, ref decel, ref jerk);
             RawMotionParams motionParams = this.ToRawMotionParams(0.0, velocity, accel, decel, jerk);
 
-            MMAxisMotionResult motionResult = MMAxisMotionResult.Exception;
+            MMAxisMotionResult motionResult = MMAxisMotionResult.UndefinedError;
 
             lock (this.LockObject)
             {
@@ -1627,7 +1627,7 @@ namespace Warp3Core
                         // Backstop check for failure: sitting on the opposite limit for too long.
                         if (IsOnLimit(!onCorrectLimit, status) && homingWatchdog < 0)
                         {
-                            motionResult = MMAxisMotionResult.Exception;
+                            motionResult = MMAxisMotionResult.UndefinedError;
                         }
 
                         homingWatchdog--;
@@ -1635,10 +1635,10 @@ namespace Warp3Core
                         if (this._stopMotionFlag)
                         {
                             this.TraceMsg(TraceMsgLevel.TraceChatter, "StopMotion flag is active in MoveToLimit.");
-                            motionResult = MMAxisMotionResult.OperationCanceled;
+                            motionResult = MMAxisMotionResult.StopMotionFlag;
                         }
                     }
-                    while (motionResult == MMAxisMotionResult.Busy);
+                    while (motionResult == MMAxisMotionResult.InMotion);
 
                     failureMsg = motionResult.ToString();
 
@@ -1648,8 +1648,8 @@ namespace Warp3Core
 
                     status = this.GetSignalStatus();
 
-                    MMAxisMotionResult moveToPosResult = MMAxisMotionResult.Exception;
-                    if (motionResult != MMAxisMotionResult.OK)
+                    MMAxisMotionResult moveToPosResult = MMAxisMotionResult.UndefinedError;
+                    if (motionResult != MMAxisMotionResult.OKReady)
                     {
                         this.TraceMsg(TraceMsgLevel.TraceErrors, string.Format("Problem encountered while searching for {0} limit: {1}.", limit.ToString(), failureMsg));
 
@@ -1677,7 +1677,7 @@ namespace Warp3Core
                     {
                         this.PostMotorActivityEvent("Found correct limit.", activityStatus, eventStatus, status);
                         this.TraceMsg(TraceMsgLevel.TraceChatter, "Move to limit finished.");
-                        return MMAxisMotionResult.OK;
+                        return MMAxisMotionResult.OKReady;
                     }
                     else
                     {
@@ -1692,7 +1692,7 @@ namespace Warp3Core
 
                 SetDefaultOperatingParameters();
 
-                return MMAxisMotionResult.Exception;
+                return MMAxisMotionResult.UndefinedError;
             }
         }
 
@@ -1700,7 +1700,7 @@ namespace Warp3Core
         {
             bool bPositive = (limit == MMAxisDirection.Positive);
             RawMotionParams motionParams = this.ToRawMotionParams(0.0, velocity, accel, decel, 0);
-            MMAxisMotionResult motionResult = MMAxisMotionResult.Exception;
+            MMAxisMotionResult motionResult = MMAxisMotionResult.UndefinedError;
 
             lock (this.LockObject)
             {
@@ -1766,13 +1766,13 @@ namespace Warp3Core
 
                     System.Threading.Thread.Sleep(_moveToHomeMotionCompleteLoopIntervalMS);
                 }
-                while (motionResult == MMAxisMotionResult.Busy);
+                while (motionResult == MMAxisMotionResult.InMotion);
 
                 this.SetStopMode(PMDStopMode.AbruptStop);
                 this.Update();
                 this.ClearStopMotionFlag();
 
-                bMoveOffOfLimitSuccessful = (motionResult == MMAxisMotionResult.EndOfTravel);
+                bMoveOffOfLimitSuccessful = (motionResult == MMAxisMotionResult.MotionError);
 
                 // Restore the default settings.
                 this.ResetEventStatusMask(PMDResetEventMask.PMDEventAll);
@@ -1780,14 +1780,14 @@ namespace Warp3Core
 
                 if (this.GetAxisReady(out motionResult) != MMAxisQueryResult.OK)
                 {
-                    return MMAxisMotionResult.CommunicationError;
+                    return MMAxisMotionResult.NotConnected;
                 }
 
                 // Reaching the stop must leave the motor output disabled; any other state means
                 // the stop was not what ended the move.
-                if (motionResult != MMAxisMotionResult.Disabled)
+                if (motionResult != MMAxisMotionResult.OutputDisabled)
                 {
-                    return MMAxisMotionResult.Exception;
+                    return MMAxisMotionResult.UndefinedError;
                 }
 
                 if (bMoveOffOfLimitSuccessful)
@@ -1797,15 +1797,15 @@ namespace Warp3Core
                     this.Enable(true);
 
                     this.GetAxisReady(out motionResult);
-                    if (motionResult == MMAxisMotionResult.OK)
+                    if (motionResult == MMAxisMotionResult.OKReady)
                     {
                         this.TraceMsg(TraceMsgLevel.TraceChatter, "Move to stop finished.");
-                        return MMAxisMotionResult.OK;
+                        return MMAxisMotionResult.OKReady;
                     }
                 }
 
                 this.TraceMsg(TraceMsgLevel.TraceErrors, string.Format("Failed to find {0} stop: {1}.", limit.ToString(), motionResult.ToString()));
-                return MMAxisMotionResult.Exception;
+                return MMAxisMotionResult.UndefinedError;
 
             }
         }
@@ -1814,7 +1814,7 @@ namespace Warp3Core
         {
             bool bPositive = (limit == MMAxisDirection.Positive);
             RawMotionParams motionParams = this.ToRawMotionParams(0.0, velocity, accel, decel, 0);
-            MMAxisMotionResult motionResult = MMAxisMotionResult.Exception;
+            MMAxisMotionResult motionResult = MMAxisMotionResult.UndefinedError;
 
             lock (this.LockObject)
             {
@@ -1886,7 +1886,7 @@ namespace Warp3Core
 
                     System.Threading.Thread.Sleep(_moveToHomeMotionCompleteLoopIntervalMS);
                 }
-                while (motionResult == MMAxisMotionResult.Busy);
+                while (motionResult == MMAxisMotionResult.InMotion);
 
                 bool bMoveOffOfLimitSuccessful = false;
 
@@ -1894,7 +1894,7 @@ namespace Warp3Core
                 this.Update();
                 this.ClearStopMotionFlag();
 
-                if (((eventStatus & PMDEventMask.Breakpoint1) != 0) && (motionResult == MMAxisMotionResult.OK))
+                if (((eventStatus & PMDEventMask.Breakpoint1) != 0) && (motionResult == MMAxisMotionResult.OKReady))
                 {
                     this.GetCaptureValue();
                     bMoveOffOfLimitSuccessful = true;
@@ -1908,7 +1908,7 @@ namespace Warp3Core
                 {
                     this.PostMotorActivityEvent("Found index.", activityStatus, eventStatus, status);
                     this.TraceMsg(TraceMsgLevel.TraceChatter, "Move to index finished.");
-                    return MMAxisMotionResult.OK;
+                    return MMAxisMotionResult.OKReady;
                 }
                 else
                 {
@@ -1929,7 +1929,7 @@ namespace Warp3Core
 
             if (!this.ConfigurationSettingsRead)
             {
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
 
             return MMAxisQueryResult.OK;
@@ -2081,7 +2081,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -2114,7 +2114,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -2158,7 +2158,7 @@ namespace Warp3Core
                     {
                         // Some other code we don't recognize.
                         this.TraceMsg(TraceMsgLevel.TraceErrors, "Current IP communications rate is unrecognized: " + bitRateRead);
-                        return MMAxisQueryResult.ValueError;
+                        return MMAxisQueryResult.Error;
                     }
 
                     return MMAxisQueryResult.OK;
@@ -2168,7 +2168,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -2211,7 +2211,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -2279,7 +2279,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -2425,7 +2425,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2449,7 +2449,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2473,7 +2473,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2520,7 +2520,7 @@ namespace Warp3Core
         {
             lock (this.LockObject)
             {
-                axisMotionResult = MMAxisMotionResult.Exception;
+                axisMotionResult = MMAxisMotionResult.UndefinedError;
 
                 if (!this.IsComponentConnected)
                 {
@@ -2535,12 +2535,12 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    axisMotionResult = MMAxisMotionResult.Exception;
-                    return MMAxisQueryResult.ValueError;
+                    axisMotionResult = MMAxisMotionResult.UndefinedError;
+                    return MMAxisQueryResult.Error;
                 }
 
                 // First see if we are asking for the flags in the result. If so, combine them.
-                axisMotionResult = MMAxisMotionResult.OK;
+                axisMotionResult = MMAxisMotionResult.OKReady;
                 if ((eventStatus & _eventTestFlags) != 0)
                 {
                     foreach (var ed in _eventTestDict)
@@ -2560,15 +2560,15 @@ namespace Warp3Core
 
                 // Busy remains the answer unless E-stop, a disabled output, the timeout breakpoint
                 // or the settled flag says otherwise.
-                axisMotionResult = MMAxisMotionResult.Busy;
+                axisMotionResult = MMAxisMotionResult.InMotion;
 
                 if (IsEmergencyStop(this.GetSignalStatus()))
                 {
-                    axisMotionResult = MMAxisMotionResult.EmergencyStop;
+                    axisMotionResult = MMAxisMotionResult.EmergenceStop;
                 }
-                else if ((this.GetActiveOperatingMode() & PMDOperatingModeMask.MotorOutputEnabled) == 0)
+                else if ((this.GetActiveOperatingMode() & PMDOperatingModeMask.OutputEnabled) == 0)
                 {
-                    axisMotionResult = MMAxisMotionResult.Disabled;
+                    axisMotionResult = MMAxisMotionResult.OutputDisabled;
                 }
                 else if ((eventStatus & PMDEventMask.Breakpoint2) != 0)
                 {
@@ -2578,13 +2578,13 @@ namespace Warp3Core
                 {
                     if (IsAxisSettled(this.GetActivityStatus()))
                     {
-                        axisMotionResult = MMAxisMotionResult.OK;
+                        axisMotionResult = MMAxisMotionResult.OKReady;
                     }
                 }
 
                 // The timeout is cleared once any final state is seen, so a stale deadline cannot
                 // fire during the next move.
-                if (this._autoMotionTimeoutEnabled && axisMotionResult != MMAxisMotionResult.Busy)
+                if (this._autoMotionTimeoutEnabled && axisMotionResult != MMAxisMotionResult.InMotion)
                 {
                     this.CancelMotionTimeout();
                 }
@@ -2613,10 +2613,10 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisMotionResult.CommunicationError;
+                    return MMAxisMotionResult.NotConnected;
                 }
 
-                return MMAxisMotionResult.OK;
+                return MMAxisMotionResult.OKReady;
             }
         }
 
@@ -2654,13 +2654,13 @@ namespace Warp3Core
 
                     this.SetOperatingMode(enableMask);
 
-                    return MMAxisMotionResult.OK;
+                    return MMAxisMotionResult.OKReady;
 
                 }
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisMotionResult.CommunicationError;
+                    return MMAxisMotionResult.NotConnected;
                 }
             }
         }
@@ -2690,7 +2690,7 @@ namespace Warp3Core
                     if (IsEmergencyStop(eStopStatus))
                     {
                         this.TraceMsg(TraceMsgLevel.TraceWarnings, "EStop is on while attempting to clear errors.");
-                        return MMAxisMotionResult.EmergencyStop;
+                        return MMAxisMotionResult.EmergenceStop;
                     }
 
                     this.SetStopMode(PMDStopMode.SmoothStop);
@@ -2703,12 +2703,12 @@ namespace Warp3Core
 
                     this.BrakeOff();
 
-                    return MMAxisMotionResult.OK;
+                    return MMAxisMotionResult.OKReady;
                 }
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisMotionResult.CommunicationError;
+                    return MMAxisMotionResult.NotConnected;
                 }
             }
         }
@@ -2778,7 +2778,7 @@ namespace Warp3Core
                             else
                             {
                                 this.TraceMsg(TraceMsgLevel.TraceErrors, "Failed to set IP communications speed.");
-                                return MMAxisQueryResult.ValueError;
+                                return MMAxisQueryResult.Error;
                             }
                         }
                         else
@@ -2789,7 +2789,7 @@ namespace Warp3Core
                     else
                     {
                         this.TraceMsg(TraceMsgLevel.TraceErrors, "Failed to read current IP communications speed.");
-                        return MMAxisQueryResult.ValueError;
+                        return MMAxisQueryResult.Error;
                     }
 
                     string iniFilePath = "";
@@ -2802,7 +2802,7 @@ namespace Warp3Core
                         return MMAxisQueryResult.OK;
                     }
 
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
                 catch (Exception e)
                 {
@@ -2816,7 +2816,7 @@ namespace Warp3Core
                     this.LastErrorMessage = msg;
                     this.TraceMsg(TraceMsgLevel.TraceErrors, this.LastErrorMessage);
 
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2850,7 +2850,7 @@ namespace Warp3Core
                 {
                     this.ReportException(e);
                     motionParametersInitialized = false;
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2874,7 +2874,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2926,7 +2926,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2968,7 +2968,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -2994,7 +2994,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -3024,7 +3024,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -3053,7 +3053,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -3081,7 +3081,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -3106,7 +3106,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -3129,7 +3129,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -3150,7 +3150,7 @@ namespace Warp3Core
                 if (newMotorLimitFraction <= 0.0 || newMotorLimitFraction > 1.0)
                 {
                     this.TraceMsg(TraceMsgLevel.TraceErrors, "{0} motor limit fraction {1} is out of range", relativeToConfiguration ? "Relative" : "Absolute", newMotorLimitFraction);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
 
                 try
@@ -3178,7 +3178,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -3197,7 +3197,7 @@ namespace Warp3Core
                 if (newMotorBias < -MOTORBIAS_MAX_VALUE || newMotorBias > MOTORBIAS_MAX_VALUE)
                 {
                     this.TraceMsg(TraceMsgLevel.TraceErrors, "Motor bias fraction {0} is out of range.", newMotorBias);
-                    return MethodManager.Motion.Axis.MMAxisQueryResult.ValueError;
+                    return MethodManager.Motion.Axis.MMAxisQueryResult.Error;
                 }
 
                 try
@@ -3212,7 +3212,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -3243,7 +3243,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -3274,7 +3274,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -3294,12 +3294,12 @@ namespace Warp3Core
             motionTime = 0.0;
             maxVelocityReached = 0.0;
 
-            if (moveProfile == MMAxisMoveProfile.Impulse)
+            if (moveProfile == MMAxisMoveProfile.VelocityContouring)
             {
                 return false; // No times computed, doesn't represent motion.
             }
 
-            if (moveProfile == MMAxisMoveProfile.Velocity)
+            if (moveProfile == MMAxisMoveProfile.VelocityContouring)
             {
                 return false;
             }
@@ -3350,7 +3350,7 @@ namespace Warp3Core
         /// <summary>
         /// Turn on the internal feature for automatic motion timeout.
         /// </summary>
-        public bool EnableAutoMotionTimeout(bool enable, MMAxisMotionResult timeoutResult = MMAxisMotionResult.EndOfTravel, double scaleFactor = 1.0, double extraTime = 1.0)
+        public bool EnableAutoMotionTimeout(bool enable, MMAxisMotionResult timeoutResult = MMAxisMotionResult.MotionError, double scaleFactor = 1.0, double extraTime = 1.0)
         {
             lock (this.LockObject)
             {
@@ -3371,7 +3371,7 @@ namespace Warp3Core
         {
             lock (this.LockObject)
             {
-                if (this._motionTimeoutResult == MMAxisMotionResult.EndOfTravel || this._motionTimeoutResult == MMAxisMotionResult.OK || this._motionTimeoutResult == MMAxisMotionResult.Timeout)
+                if (this._motionTimeoutResult == MMAxisMotionResult.MotionError || this._motionTimeoutResult == MMAxisMotionResult.OKReady || this._motionTimeoutResult == MMAxisMotionResult.Timeout)
                 {
                     this._motionTimeoutResult = timeoutResult;
                     return true;
@@ -3406,7 +3406,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisQueryResult.ValueError;
+                    return MMAxisQueryResult.Error;
                 }
             }
         }
@@ -3436,7 +3436,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -3473,7 +3473,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -3485,13 +3485,13 @@ namespace Warp3Core
             lock (this.LockObject)
             {
                 // Assume nothing is configured correctly - fail.
-                MMAxisMotionResult homeResult = MMAxisMotionResult.Exception;
+                MMAxisMotionResult homeResult = MMAxisMotionResult.UndefinedError;
 
                 // All three homing speeds must be positive; otherwise the move conversions would
                 // produce zero or wrapped raw values.
                 if (this.ConfigurationSettings.HomeVelocity <= 0 || this.ConfigurationSettings.HomeAccel <= 0 || this.ConfigurationSettings.HomeDecel <= 0)
                 {
-                    return MMAxisMotionResult.InvalidParameters;
+                    return MMAxisMotionResult.BadParameter;
                 }
 
                 try
@@ -3508,15 +3508,15 @@ namespace Warp3Core
                     MMAxisDirection homeDir = this.ConfigurationSettings.HomeToPositive ? MMAxisDirection.Positive : MMAxisDirection.Negative;
 
                     // If there is an index strategy, first get off limits so it is found.
-                    if (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.Index || this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.IndexFromLimit)
+                    if (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.LimitThenIndex || this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.Limit)
                     {
                         homeResult = this.MoveToLimit(homeDir, this.ConfigurationSettings.HomeVelocity, this.ConfigurationSettings.HomeAccel, this.ConfigurationSettings.HomeDecel, this.ConfigurationSettings.HomeTimeout);
                     }
-                    else if (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.Stop || this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.IndexPastStop)
+                    else if (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.Stop || this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.StopThenIndex)
                     {
                         homeResult = this.MoveToStop(homeDir, this.ConfigurationSettings.HomeVelocity, this.ConfigurationSettings.HomeAccel, this.ConfigurationSettings.HomeDecel, this.ConfigurationSettings.HomeTimeout);
                     }
-                    else if (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.FirstIndex)
+                    else if (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.Index)
                     {
                         homeResult = this.MoveToIndex(homeDir, this.ConfigurationSettings.HomeVelocity, this.ConfigurationSettings.HomeAccel, this.ConfigurationSettings.HomeDecel, this.ConfigurationSettings.HomeTimeout);
                     }
@@ -3530,7 +3530,7 @@ namespace Warp3Core
 
                     // For Index and IndexPastStop, the first stage only positions the axis; the
                     // index search follows from there.
-                    if (homeResult == MMAxisMotionResult.OK && (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.Index || this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.IndexPastStop))
+                    if (homeResult == MMAxisMotionResult.OKReady && (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.LimitThenIndex || this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.StopThenIndex))
                     {
                         homeResult = this.MoveToIndex(homeDir, this.ConfigurationSettings.HomeVelocity, this.ConfigurationSettings.HomeAccel, this.ConfigurationSettings.HomeDecel, this.ConfigurationSettings.HomeTimeout);
                     }
@@ -3549,10 +3549,10 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    homeResult = MMAxisMotionResult.Exception;
+                    homeResult = MMAxisMotionResult.UndefinedError;
                 }
 
-                if (homeResult != MMAxisMotionResult.OK)
+                if (homeResult != MMAxisMotionResult.OKReady)
                 {
                     try
                     {
@@ -3591,7 +3591,7 @@ namespace Warp3Core
                 catch (Exception e)
                 {
                     this.ReportException(e);
-                    return MMAxisMotionResult.Exception;
+                    return MMAxisMotionResult.UndefinedError;
                 }
 
                 // Local time is stored in the buffer. GetSecondsSinceLastHome compares it against
@@ -3599,7 +3599,7 @@ namespace Warp3Core
                 DateTime lastHomedTimestamp = System.DateTime.Now;
                 this.WriteDateTime(MEMBUFFADDR_HOMETIMESTAMP, lastHomedTimestamp);
                 this.TraceMsg(TraceMsgLevel.TraceChatter, "Timestamp of last successful home: " + lastHomedTimestamp);
-                return MMAxisMotionResult.OK;
+                return MMAxisMotionResult.OKReady;
             }
         }
 
@@ -3693,7 +3693,7 @@ namespace Warp3Core
                         }
                     }
 
-                    return MMAxisMotionResult.OK;
+                    return MMAxisMotionResult.OKReady;
                 }
                 catch
                 {
@@ -3741,7 +3741,7 @@ namespace Warp3Core
                     RawMotionParams motionParams = this.ToRawMotionParams(0.0, velocity, accel, decel, jerk);
 
                     // Reset all events except the limit events.
-                    this.ResetEventStatusMask((PMDResetEventMask)(ushort)~(PMDEventMask.PositiveLimit | PMDEventMask.NegativeLimit));
+                    this.ResetEventStatusMask((PMDResetEventMask)(ushort)~(PMDEventMask.InPositiveLimit | PMDEventMask.InNegativeLimit));
 
                     this.InitializePhaseFromSettings(false);
 
@@ -3764,7 +3764,7 @@ namespace Warp3Core
 
                     this.Update();
 
-                    return MMAxisMotionResult.OK;
+                    return MMAxisMotionResult.OKReady;
                 }
                 catch
                 {
@@ -3842,14 +3842,14 @@ namespace Warp3Core
                         System.Windows.Forms.Application.DoEvents();
                     }
                 }
-                while (result == MMAxisMotionResult.Busy);
+                while (result == MMAxisMotionResult.InMotion);
 
                 this.inWaitReady = false;
                 {
                     if (this._stopMotionFlag)
                     {
                         TraceMsg(TraceMsgLevel.TraceChatter, "StopMotion flag is active in WaitReady.");
-                        return MMAxisMotionResult.OperationCanceled;
+                        return MMAxisMotionResult.StopMotionFlag;
                     }
 
                     if (bTimedOut)
@@ -3862,7 +3862,7 @@ namespace Warp3Core
                         return result;
                     }
 
-                    return MMAxisMotionResult.Exception;
+                    return MMAxisMotionResult.UndefinedError;
                 }
 
             }
@@ -4029,7 +4029,7 @@ namespace Warp3Core
                     this.ReportException(e);
                 }
 
-                return MMAxisQueryResult.ValueError;
+                return MMAxisQueryResult.Error;
             }
         }
 
@@ -4560,11 +4560,11 @@ namespace Warp3Core
                             PMDSignalMask senseWas = (PMDSignalMask)GetSignalSense();
                             if (ioState == MMIOState.Volatile_ioOn)
                             {
-                                senseWas = senseWas | PMDSignalMask.AxisOutSense;
+                                senseWas = senseWas | PMDSignalMask.AxisOut;
                             }
                             else if (ioState == MMIOState.Volatile_ioOff)
                             {
-                                senseWas = senseWas & ~PMDSignalMask.AxisOutSense;
+                                senseWas = senseWas & ~PMDSignalMask.AxisOut;
                             }
                             else
                             {
@@ -4790,7 +4790,7 @@ namespace Warp3Core
                     return MMAxisMotionResult.NotSupported;
                 }
 
-                return MMAxisMotionResult.OK;
+                return MMAxisMotionResult.OKReady;
             }
         }
 
@@ -4825,7 +4825,7 @@ namespace Warp3Core
                     return MMAxisMotionResult.NotSupported;
                 }
 
-                return MMAxisMotionResult.OK;
+                return MMAxisMotionResult.OKReady;
             }
         }
         #endregion
@@ -4846,23 +4846,23 @@ namespace Warp3Core
             {
                 // Ensure sense is active low, we'll drive open-drain.
                 PMDSignalMask senseWas = (PMDSignalMask)GetSignalSense();
-                senseWas = senseWas & ~PMDSignalMask.AxisOutSense;
+                senseWas = senseWas & ~PMDSignalMask.AxisOut;
                 SetSignalSense((ushort)senseWas);
 
                 if (stateWhenActive == MMIOState.Unknown)
                 {
                     this.SetAxisOutMask(0, PMDAxisOutRegister.PMDAxisOutRegisterNone, 0, 0); // Addr, Register, Andmask, XORmask.
-                    return MMAxisMotionResult.OK;
+                    return MMAxisMotionResult.OKReady;
                 }
 
                 ushort activeState = (ushort)(stateWhenActive == MMIOState.Volatile_ioOn ? 0x01 : 0x00);
 
-                if (state == StatusLineState.Busy)
+                if (state == StatusLineState.InMotion)
                 {
                     PMDActivityMask busyMask = PMDActivityMask.InMotion;
                     this.SetAxisOutMask(0, PMDAxisOutRegister.PMDAxisOutRegisterActivityStatus, (ushort)busyMask, (ushort)((ushort)busyMask * activeState));
                 }
-                else if (state == StatusLineState.Error)
+                else if (state == StatusLineState.PositionError)
                 {
                     PMDEventMask errorMask = PMDEventMask.MotionError;
                     this.SetAxisOutMask(0, PMDAxisOutRegister.PMDAxisOutRegisterEventStatus, (ushort)errorMask, (ushort)((ushort)errorMask * activeState));
@@ -4873,7 +4873,7 @@ namespace Warp3Core
                     this.SetAxisOutMask(0, PMDAxisOutRegister.PMDAxisOutRegisterActivityStatus, (ushort)settledMask, (ushort)((ushort)settledMask * activeState));
                 }
 
-                return MMAxisMotionResult.OK;
+                return MMAxisMotionResult.OKReady;
             }
         }
         #endregion
@@ -4900,18 +4900,18 @@ namespace Warp3Core
 
                 ushort prevSense = GetSignalSense();
                 // The home sense is cleared first; only an on-state halt sets it again.
-                SetSignalSense((ushort)(prevSense & ~(ushort)(PMDSignalMask.HomeSense)));
+                SetSignalSense((ushort)(prevSense & ~(ushort)(PMDSignalMask.CaptureInput)));
 
                 if (stateToHaltMotion == MMIOState.Unknown || !enable)
                 {
                     this.SetBreakpointValue(Magellan.PMDBreakpoint.Breakpoint2, 0x0);
                     this.SetBreakpoint(Magellan.PMDBreakpoint.Breakpoint2, Magellan.PMDAxisIndex.PMDAxis1, Magellan.PMDBreakpointAction.None, Magellan.PMDBreakpointTrigger.None);
-                    return MMAxisMotionResult.OK;
+                    return MMAxisMotionResult.OKReady;
                 }
 
                 if (stateToHaltMotion == MMIOState.Volatile_ioOn)
                 {
-                    SetSignalSense((ushort)(prevSense | (ushort)(PMDSignalMask.HomeSense)));
+                    SetSignalSense((ushort)(prevSense | (ushort)(PMDSignalMask.CaptureInput)));
                 }
 
                 // The value is passed to the event-status trigger unchanged; changing it changes
@@ -4920,7 +4920,7 @@ namespace Warp3Core
                 this.SetBreakpointValue(Magellan.PMDBreakpoint.Breakpoint2, (int)onEvent);
                 this.SetBreakpoint(Magellan.PMDBreakpoint.Breakpoint2, Magellan.PMDAxisIndex.PMDAxis1, Magellan.PMDBreakpointAction.SmoothStop, Magellan.PMDBreakpointTrigger.EventStatus);
 
-                return MMAxisMotionResult.OK;
+                return MMAxisMotionResult.OKReady;
             }
         }
 
@@ -4943,7 +4943,7 @@ namespace Warp3Core
                 int cptr = GetCaptureValue();
                 capturePosn = CountsToMm(cptr);
 
-                return MMAxisMotionResult.OK;
+                return MMAxisMotionResult.OKReady;
             }
         }
         #endregion
@@ -5142,7 +5142,7 @@ namespace Warp3Core
                     }
                     catch
                     {
-                        return MMAxisQueryResult.ValueError;
+                        return MMAxisQueryResult.Error;
                     }
                 }
 

@@ -139,7 +139,7 @@ namespace Warp3Core
         /// <summary>
         /// Defaults the missing-field report can send back; names must match field names exactly.
         /// </summary>
-        public MMAxisHomeTo HomeMethod = MMAxisHomeTo.HomeHallUlyTwo;
+        public MMAxisHomeTo HomeMethod = MMAxisHomeTo.LimitThenIndex;
         #endregion
 
         public Boolean LimitsEnabled = false;
@@ -263,7 +263,7 @@ namespace Warp3Core
             this.HomeToPositive = false;
             this.HomePosnErrorLimit = 0.5;
             this.HomeAbruptStop = true;
-            this.HomeMethod = MMAxisHomeTo.HomeHallUlyTwo;
+            this.HomeMethod = MMAxisHomeTo.LimitThenIndex;
 
             this.Geometry = MMAxisGeometry.Linear;
             this.ResetOnInit = false;

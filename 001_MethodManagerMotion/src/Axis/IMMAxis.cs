@@ -314,7 +314,7 @@ namespace MethodManager.Motion.Axis
         MMAxisMotionResult EnableStatusLine(MMIOState stateWhenActive, StatusLineState state);
 
          // If this stateToHaltMotion is specified, then the controller is halted via this output signal when a stop motion interrupt occurs.
-        MMAxisMotionResult EnableStopMotionInterrupt(bool enable, MMIOState stateToHaltMotion = MMIOState.False);
+        MMAxisMotionResult EnableStopMotionInterrupt(bool enable, MMIOState stateToHaltMotion = MMIOState.Volatile_ioOff);
 
         /// <summary>
         /// Valid only after a stop motion interrupt with position capture has fired.

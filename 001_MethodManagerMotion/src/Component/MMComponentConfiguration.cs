@@ -135,7 +135,7 @@ namespace MethodManager.Motion.Component
             // needs a public parameterless constructor.
             IMMComponent newComponent = (IMMComponent)Activator.CreateInstance(type);
             newComponent.TraceEvent += traceDelegate;
-            newComponent.TraceMsgLevel = TraceMsgLevel.Error;
+            newComponent.TraceMsgLevel = TraceMsgLevel.TraceErrors;
             newComponent.SetComponentConfiguration(componentConfiguration);
             // The component has to take its name from the configuration, because names are the
             // keys checked for duplicates.

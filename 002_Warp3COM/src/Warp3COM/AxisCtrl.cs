@@ -500,7 +500,7 @@ namespace Warp3COM
       #region IMotion methods
       public bool ClearFaults(int iAddress)
       {
-         MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.NotDefined;
+         MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.UndefinedError;
          IWarp axis;
 
          lock (_lockObject)
@@ -511,7 +511,7 @@ namespace Warp3COM
             {
                result = axis.ClearErrors();
                axis.BrakeOn();
-               if (result == MMAxis.MMAxisMotionResult.NoError)
+               if (result == MMAxis.MMAxisMotionResult.OKReady)
                {
                   // Re-enabling runs SetAxisEnable, which clears errors a second time and then
                   // releases the brake.
@@ -598,7 +598,7 @@ namespace Warp3COM
                // leaves the axis braked.
                axis.BrakeOn();
 
-               if (result != MMAxis.MMAxisMotionResult.NoError)
+               if (result != MMAxis.MMAxisMotionResult.OKReady)
                {
                   ThrowCOMException("Can not Enable drive '" + axis.Name + "': " + result.ToString());
                }
@@ -656,7 +656,7 @@ namespace Warp3COM
          {
             IWarp axis = null;
             Double axisPos = 0;
-            MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.NotDefined;
+            MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.Error;
             try
             {
                // A null axis throws inside the try. The catch then reports "Exception on null axis
@@ -713,7 +713,7 @@ namespace Warp3COM
       /// <returns></returns>
       public bool IsNodeIdle(int iAddress)
       {
-         MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.NotDefined;
+         MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.Error;
 
          lock (_lockObject)
          {
@@ -756,7 +756,7 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall(TraceLevel.Info, "Address = " + iAddress + ", Posn = " + lngPos);
-            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.NotDefined;
+            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.UndefinedError;
             IWarp axis;
             try
             {
@@ -808,7 +808,7 @@ namespace Warp3COM
       {
          lock (_lockObject)
          {
-            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.NotDefined;
+            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.UndefinedError;
             IWarp axis;
             TraceFuncCall(TraceLevel.Info, "Address = " + iAddress);
             try
@@ -1046,7 +1046,7 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall();
-            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.NotDefined;
+            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.UndefinedError;
             try
             {
                IWarp axis = GetValidAxisObject(iAddress);
@@ -1093,7 +1093,7 @@ namespace Warp3COM
                   // This device and the client software rely on the direction 
                   // being one.
                   //
-                  result = axis.MoveToLimit(MMAxis.MMAxisDirection.Increasing,
+                  result = axis.MoveToLimit(MMAxis.MMAxisDirection.Positive,
                      motion.Velocity, motion.Accel, motion.Decel, motion.Jerk);
                }
             }
@@ -1119,7 +1119,7 @@ namespace Warp3COM
       {
          lock (_lockObject)
          {
-            return MoveToLimit(MMAxis.MMAxisDirection.Increasing, iAddress, dblVelocity, dblAccel, dblDecel);
+            return MoveToLimit(MMAxis.MMAxisDirection.Positive, iAddress, dblVelocity, dblAccel, dblDecel);
          }
       }
 
@@ -1129,7 +1129,7 @@ namespace Warp3COM
          {
             lock (_lockObject)
             {
-               return MoveToLimit(MMAxis.MMAxisDirection.Decreasing, iAddress, dblVelocity, dblAccel, dblDecel);
+               return MoveToLimit(MMAxis.MMAxisDirection.Negative, iAddress, dblVelocity, dblAccel, dblDecel);
             }
          }
       }
@@ -1139,7 +1139,7 @@ namespace Warp3COM
          string caller = "")
       {
          // A blank caller leaves the message ending in "from ".
-         if (queryResult != MMAxis.MMAxisQueryResult.NoError)
+         if (queryResult != MMAxis.MMAxisQueryResult.OK)
          {
             ThrowCOMException("Query result '" + queryResult.ToString() + "' from " + caller);
          }
@@ -1149,18 +1149,23 @@ namespace Warp3COM
          string caller = "")
       {
          // Only the listed results raise an error. Every other value passes silently, including
-         // NoError and InProgress.
+         // OKReady and InMotion.
          switch (motionResult)
          {
             case MMAxis.MMAxisMotionResult.Timeout:
-            case MMAxis.MMAxisMotionResult.PositionError:
-            case MMAxis.MMAxisMotionResult.LimitReached:
-            case MMAxis.MMAxisMotionResult.NotInitialized:
+            case MMAxis.MMAxisMotionResult.MotionError:
+            case MMAxis.MMAxisMotionResult.OutputDisabled:
             case MMAxis.MMAxisMotionResult.Fault:
-            case MMAxis.MMAxisMotionResult.CommunicationError:
+            case MMAxis.MMAxisMotionResult.NotConnected:
+            case MMAxis.MMAxisMotionResult.NotSupported:
+            case MMAxis.MMAxisMotionResult.EmergenceStop:
+            case MMAxis.MMAxisMotionResult.OverCurrent:
+            case MMAxis.MMAxisMotionResult.OverTemperature:
+            case MMAxis.MMAxisMotionResult.StopMotionFlag:
+            case MMAxis.MMAxisMotionResult.BadParameter:
             // NotDefined counts as a failure, so a call that never set its result variable is
             // reported rather than taken as success.
-            case MMAxis.MMAxisMotionResult.NotDefined:
+            case MMAxis.MMAxisMotionResult.UndefinedError:
                ThrowCOMException("Motion result '" + motionResult.ToString() + "' from " + caller);
                break;
          }
@@ -1178,7 +1183,7 @@ namespace Warp3COM
       {
          bool enable;
          IWarp axis;
-         MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.NotDefined;
+         MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.Error;
          MMAxis.MMAxisMotionResult axisState = 0;
 
          lock (_lockObject)
@@ -1187,9 +1192,9 @@ namespace Warp3COM
             {
                enable = false;
                axis = GetValidAxisObject(iAddress);
-               result = axis.GetAxisReady(ref axisState);
+               result = axis.GetAxisReady(out axisState);
                // InProgress counts as enabled, so an axis that is still moving reads as enabled.
-               enable = (axisState == MMAxis.MMAxisMotionResult.NoError || axisState == MMAxis.MMAxisMotionResult.InProgress);
+               enable = (axisState == MMAxis.MMAxisMotionResult.OKReady || axisState == MMAxis.MMAxisMotionResult.InMotion);
             }
             catch (Exception e)
             {
@@ -1219,7 +1224,7 @@ namespace Warp3COM
             // The lock is re-entrant, so public callers that already hold _lockObject can call
             // this.
             MMAxis.MMAxisQueryResult result = axis.GetMotionParametersInitialized(out isParamSet);
-            if (result != MMAxis.MMAxisQueryResult.NoError)
+            if (result != MMAxis.MMAxisQueryResult.OK)
             {
                // sets LastErrorMessage
                ThrowCOMException("GetMotionParametersInitialized returned " + result.ToString());
@@ -1274,7 +1279,7 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall(TraceLevel.Info, "" + iAddress + ", " + strFileName + ", " + bReset);
-            MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.NotDefined;
+            MMAxis.MMAxisQueryResult result = MMAxis.MMAxisQueryResult.Error;
             IWarp axis = null;
 
             try
@@ -1289,7 +1294,7 @@ namespace Warp3COM
                ThrowCOMException(e);
             }
 
-            if (result != MMAxis.MMAxisQueryResult.NoError)
+            if (result != MMAxis.MMAxisQueryResult.OK)
             {
                // Reports the axis's LastErrorMessage. With a null axis the null-reference text is
                // used instead.
@@ -1791,7 +1796,7 @@ namespace Warp3COM
             TraceFuncCall(TraceLevel.Info, "Enab = " + bEnab);
             IWarp axis = GetValidAxisObject(iAddress);
             MMAxis.MMAxisMotionResult result = axis.ClearErrors();
-            if (result != MMAxis.MMAxisMotionResult.NoError)
+            if (result != MMAxis.MMAxisMotionResult.OKReady)
             {
                // A failed clear leaves the axis braked before the error is thrown.
                axis.BrakeOn();
@@ -1832,7 +1837,7 @@ namespace Warp3COM
             TraceFuncCall(TraceLevel.Info, "Enable drive = " + bEnable);
             IWarp axis = GetCurrentAxis(); 
             MMAxis.MMAxisMotionResult result = axis.ClearErrors();
-            if (result != MMAxis.MMAxisMotionResult.NoError)
+            if (result != MMAxis.MMAxisMotionResult.OKReady)
             {
                axis.BrakeOn();
                ThrowCOMException("Can not Enable drive '" + axis.Name + "': " + result.ToString());
@@ -2453,7 +2458,7 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall();
-            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.NotDefined;
+            MMAxis.MMAxisMotionResult result = MMAxis.MMAxisMotionResult.UndefinedError;
             try
             {
                IWarp axis = GetCurrentAxis();
@@ -2874,7 +2879,7 @@ namespace Warp3COM
             IWarp axis = GetCurrentAxis();
             Double axisPos = 0;
             MMAxis.MMAxisQueryResult result = axis.GetCurrentPosition(out axisPos);
-            if (result != MMAxis.MMAxisQueryResult.NoError)
+            if (result != MMAxis.MMAxisQueryResult.OK)
             {
                ThrowCOMException("GetCurrentPosition returned " + result.ToString());
                return 0;
@@ -4041,7 +4046,7 @@ namespace Warp3COM
             {
                // Created only after every enabled component has connected. A failure here leaves
                // the flag false, so the next OpenPort tries again.
-               if (ComponentInfo.CreateLegacyVirtualIO(_dllComponentInfo, sim: false))
+               if (ComponentInfo.CreateLegacyVirtualIO(_dllComponentInfo, useIOConfiguration: false))
                {
                   _virtualIOComponentCreated = true;
                }
@@ -4178,7 +4183,7 @@ namespace Warp3COM
          bool ok = false;
          string err = "";
          MMAxis.MMAxisStatusEventHandler statusEventHandler = null;
-         MMAxis.MMAxisMotionResult action = MMAxis.MMAxisMotionResult.NotDefined;
+         MMAxis.MMAxisMotionResult action = MMAxis.MMAxisMotionResult.UndefinedError;
          IWarp axis = null;
 
          // Takes no lock, so another thread can run API calls while homing pumps messages.
@@ -4202,7 +4207,7 @@ namespace Warp3COM
             axis.axisStatusEventHandler += statusEventHandler;
             action = axis.Home();
             err = action.ToString();
-            ok = (action == MMAxis.MMAxisMotionResult.NoError);
+            ok = (action == MMAxis.MMAxisMotionResult.OKReady);
          }
          catch (Exception e)
          {

@@ -118,7 +118,7 @@ namespace Warp3COM
         public bool GetIOBit(ushort bitIndex, out bool bitValue)
         {
             byte warpIoIndex = 0;
-            var bitState = MMIOState.Invalid;
+            var bitState = MMIOState.Unknown;
             bitValue = false;
             var componentObj = GetMappedWarp3(bitIndex, out warpIoIndex);
             if (componentObj == null)
@@ -127,10 +127,10 @@ namespace Warp3COM
             }
 
             // The same index reads an input line here but writes an output line in SetIOBit.
-            if (componentObj.GetInputState(warpIoIndex, ref bitState) == MMIOResult.MM_RET_OK)
+            if (componentObj.GetInputState(warpIoIndex, out bitState) == MMIOResult.OK)
             {
-                // Any state other than High reads as false.
-                bitValue = (bitState == MMIOState.High);
+                // Any state other than Volatile_ioOn reads as false.
+                bitValue = (bitState == MMIOState.Volatile_ioOn);
                 return true;
             }
             return false;
@@ -149,7 +149,7 @@ namespace Warp3COM
             {
                 return false;
             }
-            return (componentObj.SetOutputState(warpIoIndex, bitState ? MMIOState.High : MMIOState.Low) == MMIOResult.MM_RET_OK);
+            return (componentObj.SetOutputState(warpIoIndex, bitState ? MMIOState.Volatile_ioOn : MMIOState.Volatile_ioOff) == MMIOResult.OK);
         }
 
         public bool GetIOPortBit(ushort portIndex, byte bitIndex)
