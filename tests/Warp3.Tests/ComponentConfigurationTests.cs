@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using System.IO;
+using MethodManager.Common;
+using MethodManager.Motion.Component;
+using Xunit;
+
+namespace Warp3.Tests
+{
+    public class ComponentConfigurationTests
+    {
+        private const string ConfigXml =
+            "<Warp3COM>" +
+            "<CustomComponents>Pump, ,Gripper</CustomComponents>" +
+            "<Application><ConfigDir>axes</ConfigDir><ShowSetup>false</ShowSetup></Application>" +
+            "<Axis><Name>X</Name><Type>Warp3Core.Warp3</Type><Enabled>true</Enabled><ConnectionType>TCP</ConnectionType><Connection>127.0.0.1</Connection></Axis>" +
+            "<Axis><Name>Y</Name><Type>Warp3Core.Warp3</Type><ConnectionType>RS232</ConnectionType><Connection>3</Connection></Axis>" +
+            "<Pump><Name>P</Name></Pump>" +
+            "<Flag/>" +
+            "</Warp3COM>";
+
+        private static string WriteTemp(string text)
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void LoadComponentConfigurations_ReadsComponentsCustomCategoriesAndCustomData()
+        {
+            var customData = new Dictionary<string, Dictionary<string, string>>();
+            var configs = MMComponentConfigurationFileReader.LoadComponentConfigurations(WriteTemp(ConfigXml), new[] { "Axis" }, customData);
+
+            Assert.Equal(new[] { "X", "Y", "P" }, configs.ConvertAll(c => c.Name).ToArray());
+            Assert.Equal(MMComponentConnectionType.TCP, configs[0].ConnectionType);
+            Assert.True(configs[0].Enabled);
+            Assert.Equal(MMComponentConnectionType.RS232, configs[1].ConnectionType);
+            Assert.False(configs[1].Enabled);
+            Assert.Equal("Pump", configs[2].Category);
+            Assert.Equal("axes", MMComponentConfigurationFileReader.TryGetCustomValue(customData, "Application", "ConfigDir"));
+            Assert.Equal("none", MMComponentConfigurationFileReader.TryGetCustomValue(customData, "Application", "Missing", "none"));
+            Assert.True(customData[""].ContainsKey("Flag"));
+        }
+
+        [Fact]
+        public void LoadComponentConfigurations_CollectsDeviceSpecificEntries()
+        {
+            var entries = new List<Dictionary<string, string>>();
+            var configs = MMComponentConfigurationFileReader.LoadComponentConfigurations(WriteTemp(ConfigXml), new[] { "Axis" },
+                new Dictionary<string, Dictionary<string, string>>(), new[] { "Application" }, entries);
+
+            Assert.Equal(3, configs.Count);
+            Assert.Single(entries);
+            Assert.Equal("Application", entries[0][MMComponentConfigurationFileReader.CATEGORY_TAG]);
+        }
+
+        [Fact]
+        public void ValidateComponentConfigurations_ReportsMissingNameDuplicateNameAndDuplicateConnection()
+        {
+            var configs = new List<MMComponentConfiguration>
+            {
+                new MMComponentConfiguration("A", "T", MMComponentConnectionType.TCP, "127.0.0.1"),
+                new MMComponentConfiguration("", "T", MMComponentConnectionType.RS232, "2"),
+                new MMComponentConfiguration("A", "T", MMComponentConnectionType.TCP, "127.0.0.1"),
+            };
+            var errors = new List<string> { "stale" };
+
+            Assert.False(MMComponentConfigurationFileReader.ValidateComponentConfigurations(configs, errors));
+            Assert.Equal(3, errors.Count);
+            Assert.StartsWith("Missing Name", errors[0]);
+            Assert.StartsWith("Duplicate Name", errors[1]);
+            Assert.StartsWith("Duplicate Connection Information", errors[2]);
+
+            Assert.True(MMComponentConfigurationFileReader.ValidateComponentConfigurations(configs.GetRange(0, 1), errors));
+            Assert.Empty(errors);
+        }
+
+        public class Params
+        {
+            public double Speed;
+            public double Accel;
+            public double _Hidden;
+        }
+
+        [Fact]
+        public void TestForMissingParams_NamesFieldsTheFileLacks()
+        {
+            string file = WriteTemp("<Root><Params><Speed>1</Speed></Params></Root>");
+            var missing = new List<string>();
+
+            Assert.True(MMComponentConfigurationFileReader.TestForMissingParams(new Params(), file, missing, "_"));
+            Assert.Equal(new[] { "Accel" }, missing.ToArray());
+
+            missing.Clear();
+            Assert.True(ConfigurationHelper<Params>.TestForMissingParams(new Params(), file, missing, ""));
+            Assert.Equal(new[] { "Accel", "_Hidden" }, missing.ToArray());
+        }
+    }
+}
