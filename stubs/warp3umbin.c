@@ -1,0 +1,708 @@
+/*
+ * Stand-in for the Warp3 controller library ("Warp3.umbin.dll", the motion-control library of the
+ * servo controller chip) and for the controller behind it, built as a shared object of that name.
+ * It is not the real library: it simulates one controller with one axis per TCP address or COM
+ * port that is opened, kept for the life of the process. Registers read back what was written;
+ * motion takes time at the commanded velocity; travel has limit switches and, a little past each,
+ * a hard stop; index pulses come at a fixed pitch; event actions, breakpoints, capture, the I/O
+ * peripherals, device defaults and buffers work as the C# code expects of them.
+ */
+#include <math.h>
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+#include <stdio.h>
+#include <time.h>
+
+#define RES_OK 0
+#define RES_INVALID_PARAMETER 0x4
+#define RES_NOT_CONNECTED 0x1008
+
+/* Travel, in counts: limit switches at +-LIMIT_POS, hard stops at +-HARD_STOP_POS (which sits on an
+ * index mark), index pulses every INDEX_PITCH counts. */
+#define LIMIT_POS 20500.0
+#define HARD_STOP_POS 23000.0
+#define INDEX_PITCH 1000.0
+#define INDEX_HALF_WIDTH 30.0
+#define STEP_SEC 0.0005
+#define BUFFER_WORDS 1024
+#define NUM_DEFAULTS 64
+
+/* Bits of the chip's status words. */
+#define EV_MOTION_COMPLETE 0x1
+#define EV_BREAKPOINT1 0x4
+#define EV_CAPTURE 0x8
+#define EV_MOTION_ERROR 0x10
+#define EV_POS_LIMIT 0x20
+#define EV_NEG_LIMIT 0x40
+#define EV_BREAKPOINT2 0x4000
+#define ACT_PHASING 0x1
+#define ACT_SETTLED 0x80
+#define ACT_IN_MOTION 0x400
+#define SIG_INDEX 0x4
+#define SIG_HOME 0x8
+#define SIG_POS_LIMIT 0x10
+#define SIG_NEG_LIMIT 0x20
+#define OUTPUT_ENABLED 0x2
+
+enum { PROFILE_TRAPEZOIDAL, PROFILE_VELOCITY, PROFILE_SCURVE };
+enum { MOVE_NONE, MOVE_POSITION, MOVE_VELOCITY };
+enum { TRIGGER_TIME = 7, TRIGGER_EVENT = 8, TRIGGER_SIGNAL = 10 };
+
+typedef struct Breakpoint { uint16_t axis; uint8_t action, trigger; int32_t value; uint16_t updateMask; } Breakpoint;
+typedef struct Buffer { uint32_t start, length, readIndex, writeIndex; } Buffer;
+
+typedef struct Controller {
+    char key[64];
+    struct Controller *next;
+    double startReal, lastReal, simTime;
+    /* motion state, in counts and counts per second */
+    double actual, commanded, speed, target;
+    int move;
+    /* registers */
+    uint16_t profileMode, stopMode, opMode, activeOpMode, signalSense, captureSource, events, activity;
+    int32_t position, velocity, captureValue;
+    uint32_t accel, decel, jerk, startVelocity, sampleTimeUs, positionErrorLimit;
+    int dirty, captureArmed, indexNow;
+    uint16_t reg16[64];
+    int32_t reg32[64];
+    uint16_t eventActions[8];
+    int32_t positionLoop[32];
+    uint16_t foldback[4], currentLoop[4][8], foc[4][8], busLimits[8];
+    uint32_t chipDefaults[64];
+    Breakpoint breakpoints[2];
+    Buffer buffers[4];
+    int32_t memory[BUFFER_WORDS];
+    uint16_t ioRegs[256];
+    uint32_t defaultCodes[NUM_DEFAULTS], defaultValues[NUM_DEFAULTS];
+    int numDefaults;
+    uint16_t inputs, outputs;
+    uint16_t temperature, busVoltage;
+} Controller;
+
+/* One handle type serves peripherals, devices and axes; open attaches it to a controller. */
+typedef struct Handle { Controller *c; uint16_t pio; } Handle;
+
+static Controller *controllers;
+
+static double now_seconds(void)
+{
+    struct timespec ts;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    return ts.tv_sec + ts.tv_nsec / 1e9;
+}
+
+static Controller *find_controller(const char *key)
+{
+    Controller *c;
+    for (c = controllers; c; c = c->next)
+        if (strcmp(c->key, key) == 0) return c;
+    c = calloc(1, sizeof *c);
+    snprintf(c->key, sizeof c->key, "%s", key);
+    c->startReal = c->lastReal = now_seconds();
+    c->sampleTimeUs = 204;
+    c->opMode = c->activeOpMode = 1;
+    c->activity = ACT_SETTLED;
+    c->captureArmed = 1;
+    c->temperature = 25 * 256;
+    c->busVoltage = 24 * 100;
+    c->next = controllers;
+    controllers = c;
+    return c;
+}
+
+static double cycle_sec(Controller *c) { return (c->sampleTimeUs ? c->sampleTimeUs : 1) * 1e-6; }
+
+static int on_index(double pos)
+{
+    return fabs(pos - round(pos / INDEX_PITCH) * INDEX_PITCH) <= INDEX_HALF_WIDTH;
+}
+
+/* Limit switches and the index read 0 while active; the home input reads 1 while idle. */
+static uint16_t signal_status(Controller *c)
+{
+    uint16_t level = SIG_HOME;
+    if (c->actual < LIMIT_POS) level |= SIG_POS_LIMIT;
+    if (c->actual > -LIMIT_POS) level |= SIG_NEG_LIMIT;
+    if (c->indexNow || on_index(c->actual)) level |= SIG_INDEX;
+    return level ^ c->signalSense;
+}
+
+static void stop_motion(Controller *c)
+{
+    if (c->move != MOVE_NONE) c->events |= EV_MOTION_COMPLETE;
+    c->move = MOVE_NONE;
+    c->speed = 0;
+}
+
+static void apply_action(Controller *c, int action)
+{
+    switch (action) {
+    case 2: case 3: stop_motion(c); break;
+    case 8: stop_motion(c); c->commanded = c->actual; break;
+    case 5: case 6: case 7:
+        stop_motion(c);
+        c->commanded = c->actual;
+        c->activeOpMode &= ~OUTPUT_ENABLED;
+        break;
+    default: break;
+    }
+}
+
+/* A trigger value with an upper word packs mask << 16 | sense, otherwise mask << 8 | sense. */
+static int masked_match(uint16_t status, uint32_t value)
+{
+    uint32_t mask = value >> 16 ? value >> 16 : (value >> 8) & 0xFF;
+    uint32_t sense = value >> 16 ? value & 0xFFFF : value & 0xFF;
+    return (status & mask) == (sense & mask);
+}
+
+static void check_breakpoints(Controller *c)
+{
+    int i;
+    for (i = 0; i < 2; i++) {
+        Breakpoint *b = &c->breakpoints[i];
+        int hit = 0;
+        if (b->trigger == TRIGGER_SIGNAL) hit = masked_match(signal_status(c), (uint32_t)b->value);
+        else if (b->trigger == TRIGGER_EVENT) hit = masked_match(c->events, (uint32_t)b->value);
+        else if (b->trigger == TRIGGER_TIME) hit = c->simTime / cycle_sec(c) >= (uint32_t)b->value;
+        if (hit) {
+            b->trigger = 0;
+            c->events |= i == 0 ? EV_BREAKPOINT1 : EV_BREAKPOINT2;
+            apply_action(c, b->action);
+        }
+    }
+}
+
+static void step(Controller *c, double dt)
+{
+    double before = c->actual;
+    if (c->move == MOVE_POSITION) {
+        double left = c->target - c->commanded;
+        if (fabs(left) <= c->speed * dt) { c->commanded = c->target; stop_motion(c); }
+        else c->commanded += (left > 0 ? 1 : -1) * c->speed * dt;
+    } else if (c->move == MOVE_VELOCITY) {
+        c->commanded += c->speed * dt;
+    }
+    c->actual = fmax(-HARD_STOP_POS, fmin(HARD_STOP_POS, c->commanded));
+    c->indexNow = floor(before / INDEX_PITCH) != floor(c->actual / INDEX_PITCH) || on_index(c->actual);
+    if (c->indexNow && c->captureArmed && c->captureSource == 0) {
+        c->captureValue = (int32_t)round(c->actual / INDEX_PITCH) * (int32_t)INDEX_PITCH;
+        c->captureArmed = 0;
+        c->events |= EV_CAPTURE;
+    }
+    if (c->actual >= LIMIT_POS && c->actual > before) { c->events |= EV_POS_LIMIT; apply_action(c, c->eventActions[1]); }
+    if (c->actual <= -LIMIT_POS && c->actual < before) { c->events |= EV_NEG_LIMIT; apply_action(c, c->eventActions[2]); }
+    if (c->positionErrorLimit && fabs(c->commanded - c->actual) > c->positionErrorLimit) {
+        c->events |= EV_MOTION_ERROR;
+        apply_action(c, c->eventActions[3]);
+    }
+    if (c->move != MOVE_NONE) check_breakpoints(c);
+}
+
+/* Brings the simulation up to the present; every call into the library starts here. */
+static void advance(Controller *c)
+{
+    double real = now_seconds();
+    double dt = real - c->lastReal;
+    c->lastReal = real;
+    if (dt > 30) dt = 30;
+    while (dt > 0) {
+        double d = dt < STEP_SEC ? dt : STEP_SEC;
+        c->simTime += d;
+        if (c->move != MOVE_NONE) step(c, d);
+        dt -= d;
+    }
+    c->activity = (c->activity & ACT_PHASING) | (c->move != MOVE_NONE ? ACT_IN_MOTION : ACT_SETTLED);
+}
+
+static Controller *attached(void *h)
+{
+    Handle *handle = h;
+    if (!handle || !handle->c) return NULL;
+    advance(handle->c);
+    return handle->c;
+}
+
+#define AXIS Controller *c = attached(hAxis); if (!c) return RES_NOT_CONNECTED
+#define SETGET(NAME, TYPE, FIELD) \
+    uint32_t PMDSet##NAME(void *hAxis, TYPE v) { AXIS; c->FIELD = v; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, TYPE *v) { AXIS; *v = (TYPE)c->FIELD; return RES_OK; }
+#define MOTION_SETGET(NAME, TYPE, FIELD) \
+    uint32_t PMDSet##NAME(void *hAxis, TYPE v) { AXIS; c->FIELD = v; c->dirty = 1; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, TYPE *v) { AXIS; *v = (TYPE)c->FIELD; return RES_OK; }
+#define REG16(NAME, INDEX) SETGET(NAME, uint16_t, reg16[INDEX])
+#define REG32(NAME, TYPE, INDEX) SETGET(NAME, TYPE, reg32[INDEX])
+#define GET(NAME, TYPE, EXPR) uint32_t PMDGet##NAME(void *hAxis, TYPE *v) { AXIS; *v = (TYPE)(EXPR); return RES_OK; }
+
+/* ---- handles, peripherals, devices ---- */
+
+void *PMDPeriphAlloc(void) { return calloc(1, sizeof(Handle)); }
+void *PMDDeviceAlloc(void) { return calloc(1, sizeof(Handle)); }
+void *PMDAxisAlloc(void) { return calloc(1, sizeof(Handle)); }
+void PMDPeriphFree(void *h) { free(h); }
+void PMDDeviceFree(void *h) { free(h); }
+void PMDAxisFree(void *h) { free(h); }
+
+uint32_t PMDPeriphOpenTCP(void *hPeriph, void *hDevice, uint32_t ip, uint32_t port, uint32_t timeout)
+{
+    char key[64];
+    (void)hDevice; (void)timeout;
+    snprintf(key, sizeof key, "tcp:%u.%u.%u.%u:%u", ip >> 24, (ip >> 16) & 0xFF, (ip >> 8) & 0xFF, ip & 0xFF, port);
+    ((Handle *)hPeriph)->c = find_controller(key);
+    return RES_OK;
+}
+
+uint32_t PMDPeriphOpenCOM(void *hPeriph, void *hDevice, uint32_t portnum, uint32_t baud, uint32_t parity, uint32_t stopbits)
+{
+    char key[64];
+    (void)hDevice; (void)baud; (void)parity; (void)stopbits;
+    if (portnum > 255) return RES_INVALID_PARAMETER;
+    snprintf(key, sizeof key, "com:%u", portnum + 1);
+    ((Handle *)hPeriph)->c = find_controller(key);
+    return RES_OK;
+}
+
+uint32_t PMDPeriphOpenPIO(void *hPeriph, void *hDevice, uint16_t address, uint8_t irq, uint32_t datasize)
+{
+    Controller *c = attached(hDevice);
+    (void)irq; (void)datasize;
+    if (!c) return RES_NOT_CONNECTED;
+    if (address != 64 && address != 80 && address != 96) return RES_INVALID_PARAMETER;
+    ((Handle *)hPeriph)->c = c;
+    ((Handle *)hPeriph)->pio = address;
+    return RES_OK;
+}
+
+/* The analog block answers with the packaging code of a Warp3 with I/O; inputs are active-low. */
+uint32_t PMDPeriphRead(void *hPeriph, int16_t *data, uint32_t offset, uint32_t length)
+{
+    Handle *p = hPeriph;
+    Controller *c = attached(hPeriph);
+    uint32_t i;
+    (void)offset;
+    if (!c) return RES_NOT_CONNECTED;
+    for (i = 0; i < length; i++)
+        data[i] = (int16_t)(p->pio == 64 ? 49152 : p->pio == 80 ? (uint16_t)~c->inputs : c->outputs);
+    return RES_OK;
+}
+
+/* An output word is mask << 8 | level bits; a level bit set turns that output off. */
+uint32_t PMDPeriphWrite(void *hPeriph, int16_t *data, uint32_t offset, uint32_t length)
+{
+    Handle *p = hPeriph;
+    Controller *c = attached(hPeriph);
+    uint32_t i;
+    (void)offset;
+    if (!c) return RES_NOT_CONNECTED;
+    if (p->pio != 96) return RES_INVALID_PARAMETER;
+    for (i = 0; i < length; i++) {
+        uint16_t word = (uint16_t)data[i];
+        uint16_t mask = word >> 8;
+        c->outputs = (uint16_t)((c->outputs & ~mask) | (mask & ~word));
+    }
+    return RES_OK;
+}
+
+uint32_t PMDPeriphClose(void *h) { if (h) ((Handle *)h)->c = NULL; return RES_OK; }
+
+uint32_t PMDRPDeviceOpen(void *hDevice, void *hPeriph)
+{
+    Controller *c = attached(hPeriph);
+    if (!c) return RES_NOT_CONNECTED;
+    ((Handle *)hDevice)->c = c;
+    return RES_OK;
+}
+
+uint32_t PMDDeviceClose(void *h) { if (h) ((Handle *)h)->c = NULL; return RES_OK; }
+
+uint32_t PMDDeviceGetVersion(void *hDevice, uint32_t *major, uint32_t *minor)
+{
+    if (!attached(hDevice)) return RES_NOT_CONNECTED;
+    *major = 2;
+    *minor = 1;
+    return RES_OK;
+}
+
+static uint32_t *default_slot(Controller *c, uint32_t code, int create)
+{
+    int i;
+    for (i = 0; i < c->numDefaults; i++)
+        if (c->defaultCodes[i] == code) return &c->defaultValues[i];
+    if (!create || c->numDefaults == NUM_DEFAULTS) return NULL;
+    c->defaultCodes[c->numDefaults] = code;
+    c->defaultValues[c->numDefaults] = 0;
+    return &c->defaultValues[c->numDefaults++];
+}
+
+uint32_t PMDDeviceGetDefault(void *hDevice, uint32_t code, void *value, uint32_t size)
+{
+    Controller *c = attached(hDevice);
+    uint32_t *slot, zero = 0;
+    if (!c) return RES_NOT_CONNECTED;
+    slot = default_slot(c, code, 0);
+    memcpy(value, slot ? slot : &zero, size < 4 ? size : 4);
+    return RES_OK;
+}
+
+uint32_t PMDDeviceSetDefault(void *hDevice, uint32_t code, void *value, uint32_t size)
+{
+    Controller *c = attached(hDevice);
+    uint32_t *slot;
+    if (!c) return RES_NOT_CONNECTED;
+    if (!(slot = default_slot(c, code, 1))) return RES_INVALID_PARAMETER;
+    *slot = 0;
+    memcpy(slot, value, size < 4 ? size : 4);
+    return RES_OK;
+}
+
+uint32_t PMDAxisOpen(void *hAxis, void *hDevice, uint16_t axisNumber)
+{
+    Controller *c = attached(hDevice);
+    if (!c) return RES_NOT_CONNECTED;
+    if (axisNumber != 0) return RES_INVALID_PARAMETER;
+    ((Handle *)hAxis)->c = c;
+    return RES_OK;
+}
+
+uint32_t PMDAxisClose(void *h) { if (h) ((Handle *)h)->c = NULL; return RES_OK; }
+
+uint32_t PMDGetCMotionVersion(uint32_t *major, uint32_t *minor) { *major = 2; *minor = 1; return RES_OK; }
+
+uint32_t PMDGetVersion(void *hAxis, uint16_t *family, uint16_t *motorType, uint16_t *numberAxes,
+    uint16_t *specialAndChipCount, uint16_t *custom, uint16_t *major, uint16_t *minor)
+{
+    AXIS;
+    *family = 7; *motorType = c->reg16[0] ? c->reg16[0] : 1; *numberAxes = 1; *specialAndChipCount = 3;
+    *custom = 0; *major = 2; *minor = 1;
+    return RES_OK;
+}
+
+GET(Version32, uint32_t, 0x07010201)
+
+/* ---- profile and motion ---- */
+
+MOTION_SETGET(ProfileMode, uint16_t, profileMode)
+MOTION_SETGET(Position, int32_t, position)
+MOTION_SETGET(Velocity, int32_t, velocity)
+SETGET(StartVelocity, uint32_t, startVelocity)
+SETGET(Acceleration, uint32_t, accel)
+SETGET(Deceleration, uint32_t, decel)
+SETGET(Jerk, uint32_t, jerk)
+SETGET(StopMode, uint16_t, stopMode)
+SETGET(PositionErrorLimit, uint32_t, positionErrorLimit)
+SETGET(SampleTime, uint32_t, sampleTimeUs)
+SETGET(SignalSense, uint16_t, signalSense)
+SETGET(CaptureSource, uint16_t, captureSource)
+
+/* Update starts what the buffered registers ask for: a stop, or a move written since the last one. */
+uint32_t PMDUpdate(void *hAxis)
+{
+    AXIS;
+    if (c->stopMode) {
+        stop_motion(c);
+        c->stopMode = 0;
+        c->dirty = 0;
+    } else if (c->dirty) {
+        double perSec = c->velocity / 65536.0 / cycle_sec(c);
+        c->dirty = 0;
+        if (!(c->activeOpMode & OUTPUT_ENABLED)) return RES_OK;
+        c->events &= ~EV_MOTION_COMPLETE;
+        if (c->profileMode == PROFILE_VELOCITY) {
+            c->move = perSec != 0 ? MOVE_VELOCITY : MOVE_NONE;
+            c->speed = perSec;
+        } else {
+            c->target = c->position;
+            c->speed = fabs(perSec);
+            c->move = c->speed > 0 ? MOVE_POSITION : MOVE_NONE;
+        }
+        if (c->move == MOVE_NONE) c->events |= EV_MOTION_COMPLETE;
+        advance(c);
+    }
+    return RES_OK;
+}
+
+uint32_t PMDMultiUpdate(void *hAxis, uint16_t mask) { (void)mask; return PMDUpdate(hAxis); }
+
+GET(CommandedPosition, int32_t, lround(c->commanded))
+GET(CommandedVelocity, int32_t, lround(c->speed * cycle_sec(c) * 65536.0))
+GET(CommandedAcceleration, int32_t, c->move != MOVE_NONE ? c->accel : 0)
+GET(ActualPosition, int32_t, lround(c->actual))
+GET(ActualVelocity, int32_t, lround((c->move != MOVE_NONE && fabs(c->actual) < HARD_STOP_POS ? c->speed : 0) * cycle_sec(c) * 65536.0))
+GET(PositionError, int32_t, lround(c->commanded - c->actual))
+GET(Time, uint32_t, c->simTime / cycle_sec(c))
+GET(EventStatus, uint16_t, c->events)
+GET(ActivityStatus, uint16_t, c->activity)
+GET(SignalStatus, uint16_t, signal_status(c))
+GET(ActiveOperatingMode, uint16_t, c->activeOpMode)
+GET(Temperature, uint16_t, c->temperature)
+GET(BusVoltage, uint16_t, c->busVoltage)
+
+uint32_t PMDSetActualPosition(void *hAxis, int32_t position)
+{
+    AXIS;
+    c->actual = c->commanded = c->target = position;
+    return RES_OK;
+}
+
+uint32_t PMDAdjustActualPosition(void *hAxis, int32_t delta)
+{
+    AXIS;
+    c->actual += delta;
+    c->commanded += delta;
+    return RES_OK;
+}
+
+uint32_t PMDClearPositionError(void *hAxis) { AXIS; c->commanded = c->actual; return RES_OK; }
+
+uint32_t PMDResetEventStatus(void *hAxis, uint16_t mask) { AXIS; c->events &= mask; return RES_OK; }
+
+uint32_t PMDSetOperatingMode(void *hAxis, uint16_t mode)
+{
+    AXIS;
+    c->opMode = c->activeOpMode = mode;
+    if (!(mode & OUTPUT_ENABLED)) { stop_motion(c); c->commanded = c->actual; }
+    return RES_OK;
+}
+
+uint32_t PMDRestoreOperatingMode(void *hAxis) { AXIS; c->activeOpMode = c->opMode; return RES_OK; }
+
+uint32_t PMDSetEventAction(void *hAxis, uint16_t eventType, uint16_t action)
+{
+    AXIS;
+    if (eventType >= 8) return RES_INVALID_PARAMETER;
+    c->eventActions[eventType] = action;
+    return RES_OK;
+}
+
+uint32_t PMDSetBreakpoint(void *hAxis, uint16_t id, uint16_t sourceAxis, uint8_t action, uint8_t trigger)
+{
+    AXIS;
+    if (id > 1) return RES_INVALID_PARAMETER;
+    c->breakpoints[id].axis = sourceAxis;
+    c->breakpoints[id].action = action;
+    c->breakpoints[id].trigger = trigger;
+    return RES_OK;
+}
+
+uint32_t PMDGetBreakpoint(void *hAxis, uint16_t id, uint16_t *sourceAxis, uint8_t *action, uint8_t *trigger)
+{
+    AXIS;
+    if (id > 1) return RES_INVALID_PARAMETER;
+    *sourceAxis = c->breakpoints[id].axis;
+    *action = c->breakpoints[id].action;
+    *trigger = c->breakpoints[id].trigger;
+    return RES_OK;
+}
+
+uint32_t PMDSetBreakpointValue(void *hAxis, uint16_t id, int32_t value)
+{
+    AXIS;
+    if (id > 1) return RES_INVALID_PARAMETER;
+    c->breakpoints[id].value = value;
+    return RES_OK;
+}
+
+uint32_t PMDGetBreakpointValue(void *hAxis, uint16_t id, int32_t *value)
+{
+    AXIS;
+    if (id > 1) return RES_INVALID_PARAMETER;
+    *value = c->breakpoints[id].value;
+    return RES_OK;
+}
+
+uint32_t PMDSetBreakpointUpdateMask(void *hAxis, uint16_t id, uint16_t mask)
+{
+    AXIS;
+    if (id > 1) return RES_INVALID_PARAMETER;
+    c->breakpoints[id].updateMask = mask;
+    return RES_OK;
+}
+
+uint32_t PMDGetBreakpointUpdateMask(void *hAxis, uint16_t id, uint16_t *mask)
+{
+    AXIS;
+    if (id > 1) return RES_INVALID_PARAMETER;
+    *mask = c->breakpoints[id].updateMask;
+    return RES_OK;
+}
+
+/* Reading the captured position re-arms the capture. */
+uint32_t PMDGetCaptureValue(void *hAxis, int32_t *position)
+{
+    AXIS;
+    *position = c->captureValue;
+    c->captureArmed = 1;
+    return RES_OK;
+}
+
+uint32_t PMDInitializePhase(void *hAxis) { AXIS; c->activity |= ACT_PHASING; return RES_OK; }
+
+uint32_t PMDReset(void *hAxis)
+{
+    AXIS;
+    stop_motion(c);
+    c->commanded = c->actual;
+    c->events = 0;
+    c->opMode = c->activeOpMode = 1;
+    c->dirty = 0;
+    memset(c->breakpoints, 0, sizeof c->breakpoints);
+    memset(c->eventActions, 0, sizeof c->eventActions);
+    return RES_OK;
+}
+
+uint32_t PMDNoOperation(void *hAxis) { AXIS; return RES_OK; }
+
+/* ---- registers that only hold what was written ---- */
+
+REG16(MotorType, 0)
+REG16(MotorLimit, 1)
+REG32(MotorBias, int16_t, 2)
+REG16(SettleTime, 3)
+REG16(SettleWindow, 4)
+REG16(TrackingWindow, 5)
+REG16(MotionCompleteMode, 6)
+REG32(GearRatio, int32_t, 7)
+REG16(ActualPositionUnits, 8)
+REG16(EncoderSource, 9)
+REG16(EncoderModulus, 10)
+REG16(OutputMode, 11)
+REG16(PWMFrequency, 12)
+REG16(CommutationMode, 13)
+REG16(PhaseInitializeMode, 14)
+REG16(PhasePrescale, 15)
+REG16(PhaseCounts, 16)
+REG16(PhaseInitializeTime, 17)
+REG16(PhaseOffset, 18)
+REG16(PhaseAngle, 19)
+REG16(PhaseCorrectionMode, 20)
+REG16(InterruptMask, 21)
+REG16(TraceMode, 22)
+REG16(TracePeriod, 23)
+REG16(StepRange, 24)
+REG16(CurrentControlMode, 25)
+REG16(UpdateMask, 26)
+REG16(FaultOutMask, 27)
+REG16(OvertemperatureLimit, 28)
+REG32(MotorCommand, int16_t, 29)
+GET(ActiveMotorCommand, int16_t, c->reg32[29])
+GET(InterruptAxis, uint16_t, 0)
+GET(InstructionError, uint16_t, 0)
+GET(DriveStatus, uint16_t, 0)
+GET(DriveFaultStatus, uint16_t, 0)
+GET(TraceStatus, uint16_t, 0)
+GET(TraceCount, uint32_t, 0)
+GET(Checksum, uint32_t, c->reg16[0] + c->sampleTimeUs)
+uint32_t PMDClearInterrupt(void *hAxis) { AXIS; return RES_OK; }
+uint32_t PMDClearDriveFaultStatus(void *hAxis) { AXIS; return RES_OK; }
+
+#define PAIR_SETGET(NAME, TA, FA, TB, FB) \
+    uint32_t PMDSet##NAME(void *hAxis, TA a, TB b) { AXIS; c->FA = a; c->FB = b; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, TA *a, TB *b) { AXIS; *a = (TA)c->FA; *b = (TB)c->FB; return RES_OK; }
+
+PAIR_SETGET(GearMaster, uint16_t, reg16[30], uint16_t, reg16[31])
+PAIR_SETGET(EncoderToStepRatio, uint16_t, reg16[32], uint16_t, reg16[33])
+PAIR_SETGET(AuxiliaryEncoderSource, uint8_t, reg16[34], uint16_t, reg16[35])
+
+#define INDEXED_SETGET(NAME, TI, TV, ARRAY, SIZE) \
+    uint32_t PMDSet##NAME(void *hAxis, TI i, TV v) { AXIS; if (i >= SIZE) return RES_INVALID_PARAMETER; c->ARRAY[i] = v; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, TI i, TV *v) { AXIS; if (i >= SIZE) return RES_INVALID_PARAMETER; *v = (TV)c->ARRAY[i]; return RES_OK; }
+
+INDEXED_SETGET(PositionLoop, uint16_t, int32_t, positionLoop, 32)
+INDEXED_SETGET(CurrentFoldback, uint16_t, uint16_t, foldback, 4)
+INDEXED_SETGET(BusVoltageLimits, uint16_t, uint16_t, busLimits, 8)
+INDEXED_SETGET(Default, uint16_t, uint32_t, chipDefaults, 64)
+
+uint32_t PMDGetPositionLoopValue(void *hAxis, uint16_t node, int32_t *value)
+{
+    AXIS;
+    (void)node;
+    *value = (int32_t)lround(c->commanded - c->actual);
+    return RES_OK;
+}
+
+#define LOOP_SETGET(NAME, ARRAY) \
+    uint32_t PMDSet##NAME(void *hAxis, uint8_t a, uint8_t p, uint16_t v) { AXIS; if (a >= 4 || p >= 8) return RES_INVALID_PARAMETER; c->ARRAY[a][p] = v; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, uint8_t a, uint8_t p, uint16_t *v) { AXIS; if (a >= 4 || p >= 8) return RES_INVALID_PARAMETER; *v = c->ARRAY[a][p]; return RES_OK; } \
+    uint32_t PMDGet##NAME##Value(void *hAxis, uint8_t a, uint8_t node, int32_t *v) { AXIS; (void)a; (void)node; *v = 0; return RES_OK; }
+
+LOOP_SETGET(CurrentLoop, currentLoop)
+LOOP_SETGET(FOC, foc)
+
+uint32_t PMDGetPhaseCommand(void *hAxis, uint16_t phase, int16_t *command) { AXIS; (void)phase; *command = 0; return RES_OK; }
+
+uint32_t PMDSetAxisOutMask(void *hAxis, uint16_t sourceAxis, uint8_t sourceRegister, uint16_t selectionMask, uint16_t senseMask)
+{
+    AXIS;
+    c->reg16[36] = sourceAxis; c->reg16[37] = sourceRegister; c->reg16[38] = selectionMask; c->reg16[39] = senseMask;
+    return RES_OK;
+}
+
+uint32_t PMDSetSerialPortMode(void *hAxis, uint8_t baud, uint8_t parity, uint8_t stopBits, uint8_t protocol, uint8_t multiDropId)
+{
+    AXIS;
+    c->reg16[40] = baud; c->reg16[41] = parity; c->reg16[42] = stopBits; c->reg16[43] = protocol; c->reg16[44] = multiDropId;
+    return RES_OK;
+}
+
+uint32_t PMDWriteIO(void *hAxis, uint16_t address, uint16_t data) { AXIS; c->ioRegs[address & 0xFF] = data; return RES_OK; }
+uint32_t PMDReadIO(void *hAxis, uint16_t address, uint16_t *data) { AXIS; *data = c->ioRegs[address & 0xFF]; return RES_OK; }
+uint32_t PMDReadAnalog(void *hAxis, uint16_t port, uint16_t *value) { AXIS; (void)port; *value = c->busVoltage; return RES_OK; }
+
+/* ---- trace set-up, held only ---- */
+
+uint32_t PMDSetTraceVariable(void *hAxis, uint16_t number, uint16_t traceAxis, uint8_t variable)
+{
+    AXIS;
+    if (number >= 4) return RES_INVALID_PARAMETER;
+    c->reg16[45 + number] = (uint16_t)(traceAxis << 8 | variable);
+    return RES_OK;
+}
+
+uint32_t PMDGetTraceVariable(void *hAxis, uint16_t number, uint16_t *traceAxis, uint8_t *variable)
+{
+    AXIS;
+    if (number >= 4) return RES_INVALID_PARAMETER;
+    *traceAxis = c->reg16[45 + number] >> 8;
+    *variable = c->reg16[45 + number] & 0xFF;
+    return RES_OK;
+}
+
+#define TRACE_TRIGGER(NAME, INDEX) \
+    uint32_t PMDSet##NAME(void *hAxis, uint16_t axis, uint8_t condition, uint8_t bit, uint8_t state) \
+    { AXIS; c->reg32[INDEX] = axis << 24 | condition << 16 | bit << 8 | state; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, uint16_t *axis, uint8_t *condition, uint8_t *bit, uint8_t *state) \
+    { AXIS; uint32_t v = (uint32_t)c->reg32[INDEX]; *axis = v >> 24; *condition = (v >> 16) & 0xFF; *bit = (v >> 8) & 0xFF; *state = v & 0xFF; return RES_OK; }
+
+TRACE_TRIGGER(TraceStart, 40)
+TRACE_TRIGGER(TraceStop, 41)
+
+/* ---- buffers: read and write indexes advance by one on each access ---- */
+
+#define BUFFER Buffer *b; AXIS; if (id >= 4) return RES_INVALID_PARAMETER; b = &c->buffers[id]
+#define BUFFER_SETGET(NAME, FIELD) \
+    uint32_t PMDSet##NAME(void *hAxis, uint16_t id, uint32_t v) { BUFFER; b->FIELD = v; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, uint16_t id, uint32_t *v) { BUFFER; *v = b->FIELD; return RES_OK; }
+
+BUFFER_SETGET(BufferStart, start)
+BUFFER_SETGET(BufferLength, length)
+BUFFER_SETGET(BufferReadIndex, readIndex)
+BUFFER_SETGET(BufferWriteIndex, writeIndex)
+
+uint32_t PMDWriteBuffer(void *hAxis, uint16_t id, int32_t data)
+{
+    BUFFER;
+    if (!b->length || b->start + b->writeIndex >= BUFFER_WORDS) return RES_INVALID_PARAMETER;
+    c->memory[b->start + b->writeIndex] = data;
+    b->writeIndex = (b->writeIndex + 1) % b->length;
+    return RES_OK;
+}
+
+uint32_t PMDReadBuffer(void *hAxis, uint16_t id, int32_t *data)
+{
+    BUFFER;
+    if (!b->length || b->start + b->readIndex >= BUFFER_WORDS) return RES_INVALID_PARAMETER;
+    *data = c->memory[b->start + b->readIndex];
+    b->readIndex = (b->readIndex + 1) % b->length;
+    return RES_OK;
+}
