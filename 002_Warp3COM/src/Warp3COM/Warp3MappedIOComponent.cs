@@ -187,6 +187,8 @@ namespace Warp3COM
                 throw new COMException("Attempted to register duplicate Warp3IO device index for virtual I/O controller.");
             }
             this.mappedWarp3IODeviceIndexes.Add(deviceInfo);
+            this.inputLabels = this.mappedWarp3IODeviceIndexes.SelectMany(d => d.Warp3Component.GetInputNames()).ToArray();
+            this.outputLabels = this.mappedWarp3IODeviceIndexes.SelectMany(d => d.Warp3Component.GetOutputNames()).ToArray();
             // Returns ConfiguredAsIO, not whether the add succeeded; the device stays registered
             // even when this is false.
             return mappedWarp3IODeviceIndexes.Last().Warp3Component.ConfiguredAsIO;
