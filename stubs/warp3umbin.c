@@ -382,7 +382,7 @@ GET(Version32, uint32_t, 0x07010201)
 
 /* ---- profile and motion ---- */
 
-MOTION_SETGET(ProfileMode, uint16_t, profileMode)
+SETGET(ProfileMode, uint16_t, profileMode)
 MOTION_SETGET(Position, int32_t, position)
 MOTION_SETGET(Velocity, int32_t, velocity)
 SETGET(StartVelocity, uint32_t, startVelocity)

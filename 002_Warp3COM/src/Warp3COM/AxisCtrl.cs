@@ -1089,12 +1089,8 @@ namespace Warp3COM
                   IWarp.RawMotionParams newCpc = FromClientCycleTime(cpc, axis.ConfigurationSettings._ClientCycleTime);
                   
                   MMAxis.MMAxisMotion motion = axis.ToMmPerSec(newCpc);
-                  //
-                  // This device and the client software rely on the direction 
-                  // being one.
-                  //
-                  result = axis.MoveToLimit(MMAxis.MMAxisDirection.Positive,
-                     motion.Velocity, motion.Accel, motion.Decel, motion.Jerk);
+                  result = axis.MoveToLimit(limit,
+                     motion.Velocity, motion.Accel, motion.Decel, axis.ConfigurationSettings.HomeTimeout);
                }
             }
             catch (Exception e)

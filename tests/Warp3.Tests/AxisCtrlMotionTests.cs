@@ -1,0 +1,89 @@
+using System.Reflection;
+using System.Threading;
+using MethodManager.Motion.Axis;
+using Warp3COM;
+using Xunit;
+
+namespace Warp3.Tests
+{
+    public class AxisCtrlMotionTests
+    {
+        // Controller units (counts per cycle times 65536), as a COM client passes them.
+        private const double Velocity = 400000.0;
+        private const double Accel = 500.0;
+
+        internal static Warp3Core.Warp3 Axis0(AxisCtrl axisCtrl)
+        {
+            var components = (ComponentInfo[])typeof(AxisCtrl).GetField("_dllComponentInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(axisCtrl);
+            return components[0].Warp3Component;
+        }
+
+        private static void WaitIdle(AxisCtrl axisCtrl)
+        {
+            for (int i = 0; i < 200 && !axisCtrl.IsNodeIdle(0); i++)
+            {
+                Thread.Sleep(20);
+            }
+            Assert.True(axisCtrl.IsNodeIdle(0));
+        }
+
+        [Fact]
+        public void MoveAbsolute_IsBusyWhileMoving_ThenReportsTheNewPosition()
+        {
+            var axisCtrl = new AxisCtrl();
+            Assert.True(axisCtrl.OpenPort(1, 115200));
+
+            axisCtrl.MoveAbsolute(0, 3000, Velocity, Accel, Accel, 0.0);
+            Assert.False(axisCtrl.IsNodeIdle(0));
+            WaitIdle(axisCtrl);
+            Assert.Equal(3000, axisCtrl.GetPos(0));
+
+            axisCtrl.MoveRelative(0, -1000, Velocity, Accel, Accel, 0.0);
+            WaitIdle(axisCtrl);
+            Assert.Equal(2000, axisCtrl.GetPos(0));
+            axisCtrl.ClosePort();
+        }
+
+        [Fact]
+        public void HomeAxis_EndsAtZero_AndMoveToNegLimitBacksOffTheNegativeLimit()
+        {
+            var axisCtrl = new AxisCtrl();
+            Assert.True(axisCtrl.OpenPort(1, 115200));
+            axisCtrl.MoveAbsolute(0, 4000, Velocity, Accel, Accel, 0.0);
+            WaitIdle(axisCtrl);
+
+            Assert.True(axisCtrl.HomeAxis(0));
+            Assert.Equal(0, axisCtrl.GetPos(0));
+
+            Assert.True(axisCtrl.MoveToNegLimit(0, Velocity, Accel, Accel));
+            bool onLimit;
+            Axis0(axisCtrl).GetNegativeLimit(out onLimit);
+            Assert.False(onLimit);
+            Assert.True(axisCtrl.GetPos(0) < -20000);
+            axisCtrl.ClosePort();
+        }
+
+        [Fact]
+        public void Home_ReachesOKForEveryHomeMethod_AndRefusesAZeroHomeVelocity()
+        {
+            var axisCtrl = new AxisCtrl();
+            Assert.True(axisCtrl.OpenPort(1, 115200));
+            var axis = Axis0(axisCtrl);
+            var saved = axis.ConfigurationSettings.HomeMethod;
+
+            foreach (MMAxisHomeTo method in new[] { MMAxisHomeTo.Stop, MMAxisHomeTo.Limit, MMAxisHomeTo.Index, MMAxisHomeTo.LimitThenIndex, MMAxisHomeTo.StopThenIndex })
+            {
+                axis.ConfigurationSettings.HomeMethod = method;
+                var result = axis.Home();
+                Assert.True(result == MMAxisMotionResult.OKReady, method + ": " + result);
+            }
+            axis.ConfigurationSettings.HomeMethod = saved;
+
+            double velocity = axis.ConfigurationSettings.HomeVelocity;
+            axis.ConfigurationSettings.HomeVelocity = 0;
+            Assert.Equal(MMAxisMotionResult.BadParameter, axis.Home());
+            axis.ConfigurationSettings.HomeVelocity = velocity;
+            axisCtrl.ClosePort();
+        }
+    }
+}
