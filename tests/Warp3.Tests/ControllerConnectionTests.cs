@@ -43,5 +43,17 @@ namespace Warp3.Tests
             Assert.True(axis.CloseComponentConnection());
             Assert.False(axis.IsComponentConnected);
         }
+
+        [Fact]
+        public void Warp3_FailsCleanlyForAnAddressThatDoesNotAnswerAPing()
+        {
+            var settings = new Dictionary<string, string> { { "Enabled", "true" }, { "IniFile", Warp3Core.Warp3.IGNORE_INIFILE_LOAD } };
+            var axis = new Warp3Core.Warp3();
+            // The loopback broadcast address: nothing answers its ping and nothing leaves the machine.
+            axis.SetComponentConfiguration(new MMComponentConfiguration("Silent", "Warp3Core.Warp3", MMComponentConnectionType.TCP, "127.255.255.255", settings));
+
+            Assert.False(axis.OpenComponentConnection(new List<IMMComponentConnection>()));
+            Assert.False(axis.IsComponentConnected);
+        }
     }
 }
