@@ -495,37 +495,12 @@ uint32_t PMDGetBreakpoint(void *hAxis, uint16_t id, uint16_t *sourceAxis, uint8_
     return RES_OK;
 }
 
-uint32_t PMDSetBreakpointValue(void *hAxis, uint16_t id, int32_t value)
-{
-    AXIS;
-    if (id > 1) return RES_INVALID_PARAMETER;
-    c->breakpoints[id].value = value;
-    return RES_OK;
-}
+#define BREAKPOINT_SETGET(NAME, TYPE, FIELD) \
+    uint32_t PMDSet##NAME(void *hAxis, uint16_t id, TYPE v) { AXIS; if (id > 1) return RES_INVALID_PARAMETER; c->breakpoints[id].FIELD = v; return RES_OK; } \
+    uint32_t PMDGet##NAME(void *hAxis, uint16_t id, TYPE *v) { AXIS; if (id > 1) return RES_INVALID_PARAMETER; *v = c->breakpoints[id].FIELD; return RES_OK; }
 
-uint32_t PMDGetBreakpointValue(void *hAxis, uint16_t id, int32_t *value)
-{
-    AXIS;
-    if (id > 1) return RES_INVALID_PARAMETER;
-    *value = c->breakpoints[id].value;
-    return RES_OK;
-}
-
-uint32_t PMDSetBreakpointUpdateMask(void *hAxis, uint16_t id, uint16_t mask)
-{
-    AXIS;
-    if (id > 1) return RES_INVALID_PARAMETER;
-    c->breakpoints[id].updateMask = mask;
-    return RES_OK;
-}
-
-uint32_t PMDGetBreakpointUpdateMask(void *hAxis, uint16_t id, uint16_t *mask)
-{
-    AXIS;
-    if (id > 1) return RES_INVALID_PARAMETER;
-    *mask = c->breakpoints[id].updateMask;
-    return RES_OK;
-}
+BREAKPOINT_SETGET(BreakpointValue, int32_t, value)
+BREAKPOINT_SETGET(BreakpointUpdateMask, uint16_t, updateMask)
 
 /* Reading the captured position re-arms the capture. */
 uint32_t PMDGetCaptureValue(void *hAxis, int32_t *position)

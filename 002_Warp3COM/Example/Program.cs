@@ -12,6 +12,8 @@ public static class Program
 
     // Velocity, acceleration and deceleration are in the controller's units (counts per cycle
     // times 65536), as a COM client passes them.
+    private const double Velocity = 200000.0;
+    private const double Accel = 500.0;
 
     public static int Main()
     {
@@ -25,7 +27,7 @@ public static class Program
         }
 
         Console.WriteLine("HomeAxis: " + axisCtrl.HomeAxis(Axis));
-        Console.WriteLine("MoveAbsolute: " + axisCtrl.MoveAbsolute(Axis, 5000, 200000.0, 500.0, 500.0, 0.0));
+        Console.WriteLine("MoveAbsolute: " + axisCtrl.MoveAbsolute(Axis, 5000, Velocity, Accel, Accel, 0.0));
         int polls = 0;
         while (!axisCtrl.IsNodeIdle(Axis))
         {
