@@ -38,9 +38,23 @@ namespace Warp3.Tests
             WaitIdle(axisCtrl);
             Assert.Equal(3000, axisCtrl.GetPos(0));
 
-            axisCtrl.MoveRelative(0, -1000, Velocity, Accel, Accel, 0.0);
+            axisCtrl.MoveAbsoluteEx(0, -2000, (ushort)MMAxisMoveProfile.SCurve, Velocity, Accel, Accel, 0.0);
             WaitIdle(axisCtrl);
-            Assert.Equal(2000, axisCtrl.GetPos(0));
+            Assert.Equal(-2000, axisCtrl.GetPos(0));
+
+            axisCtrl.MoveRelative(0, 1500, Velocity, Accel, Accel, 0.0);
+            WaitIdle(axisCtrl);
+            axisCtrl.MoveRelativeEx(0, -500, (ushort)MMAxisMoveProfile.Trapezoidal, Velocity, Accel, Accel, 0.0);
+            WaitIdle(axisCtrl);
+            axisCtrl.Address = 0;
+            Assert.Equal(-1000, axisCtrl.GetPos(0));
+            Assert.Equal(-1000, axisCtrl.GetActualPosition());
+            Assert.Equal(-1000, axisCtrl.GetPosition());
+
+            // Velocity contouring runs at the velocity, past the position, until the travel ends.
+            axisCtrl.MoveAbsoluteEx(0, 0, (ushort)MMAxisMoveProfile.VelocityContouring, Velocity * 4, Accel, Accel, 0.0);
+            WaitIdle(axisCtrl);
+            Assert.True(axisCtrl.GetPos(0) > 20000);
             axisCtrl.ClosePort();
         }
 
