@@ -104,6 +104,7 @@ static Controller *find_controller(const char *key)
     c->opMode = c->activeOpMode = 1;
     c->activity = ACT_SETTLED;
     c->captureArmed = 1;
+    c->buffers[0].length = BUFFER_WORDS;
     c->temperature = 25 * 256;
     c->busVoltage = 24 * 100;
     c->next = controllers;
@@ -118,12 +119,14 @@ static int on_index(double pos)
     return fabs(pos - round(pos / INDEX_PITCH) * INDEX_PITCH) <= INDEX_HALF_WIDTH;
 }
 
-/* Limit switches and the index read 0 while active; the home input reads 1 while idle. */
+/* Each bit is its input's level inverted by its sense bit. The limit switches are wired
+ * active-low, so with their sense bits set they read 0 while on the limit; the home input reads
+ * 1 while idle; the index reads 1 on an index mark. */
 static uint16_t signal_status(Controller *c)
 {
     uint16_t level = SIG_HOME;
-    if (c->actual < LIMIT_POS) level |= SIG_POS_LIMIT;
-    if (c->actual > -LIMIT_POS) level |= SIG_NEG_LIMIT;
+    if (c->actual >= LIMIT_POS) level |= SIG_POS_LIMIT;
+    if (c->actual <= -LIMIT_POS) level |= SIG_NEG_LIMIT;
     if (c->indexNow || on_index(c->actual)) level |= SIG_INDEX;
     return level ^ c->signalSense;
 }
