@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using MethodManager.Common;
+using MethodManager.Motion.Axis;
 using MethodManager.Motion.Component;
+using Warp3Core;
 using Xunit;
 
 namespace Warp3.Tests
@@ -94,6 +98,80 @@ namespace Warp3.Tests
             missing.Clear();
             Assert.True(ConfigurationHelper<Params>.TestForMissingParams(new Params(), file, missing, ""));
             Assert.Equal(new[] { "Accel", "_Hidden" }, missing.ToArray());
+        }
+    
+
+        [Fact]
+        public void CopyIfDestinationNotFound_NeedsASource_AndKeepsAnExistingDestinationUnlessOverwriting()
+        {
+            string source = WriteTemp("new");
+            string destination = WriteTemp("old");
+            bool destinationExists;
+
+            Assert.False(MMComponentConfigurationFileReader.CopyIfDestinationNotFound(destination, source + ".missing", "axis", out destinationExists));
+            Assert.True(MMComponentConfigurationFileReader.CopyIfDestinationNotFound(destination, source, "axis", out destinationExists, false));
+            Assert.True(destinationExists);
+            Assert.Equal("old", File.ReadAllText(destination));
+            Assert.True(MMComponentConfigurationFileReader.CopyIfDestinationNotFound(destination, source, "axis", out destinationExists));
+            Assert.Equal("new", File.ReadAllText(destination));
+        }
+
+        [Fact]
+        public void CopyFields_CopiesPublicFields()
+        {
+            var source = new Params { Speed = 3, Accel = 4 };
+            var viaHelper = new Params();
+            var viaReader = new Params();
+
+            ConfigurationHelper<Params>.CopyFields(viaHelper, source);
+            MMComponentConfigurationFileReader.CopyFields(viaReader, source);
+
+            Assert.Equal(4, viaHelper.Accel);
+            Assert.Equal(3, viaReader.Speed);
+        }
+
+        [Fact]
+        public void TestForTcpDevice_AnswersForThisMachine()
+        {
+            Assert.True(MMComponentConnectionHelper.TestForTcpDevice(IPAddress.Loopback, 40100));
+        }
+
+        [Fact]
+        public void Warp3Configuration_WritesAndReadsAnAxisFile_AndReportsMissingParameters()
+        {
+            string file = Path.GetTempFileName();
+            var written = new Warp3Configuration();
+            written.Kp = 321;
+            written.HomeMethod = MMAxisHomeTo.StopThenIndex;
+            written.WriteAxisParamFile(file);
+            var read = new Warp3Configuration();
+            var required = new List<string>();
+            var defaulted = new Dictionary<string, string>();
+
+            Assert.True(read.ReadAxisParamFile(file, required, defaulted));
+            Assert.Equal(321, read.Kp);
+            Assert.Equal(MMAxisHomeTo.StopThenIndex, read.HomeMethod);
+            Assert.Empty(required);
+
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<Kp>321</Kp>", "").Replace("<MotorLimit>95</MotorLimit>", ""));
+            read.ReadAxisParamFile(file, required, defaulted);
+            Assert.Equal(new[] { "Kp" }, required.ToArray());
+            Assert.True(defaulted.ContainsKey("MotorLimit"));
+        }
+
+        [Fact]
+        public void Warp3_RefusesAnAxisFileThatLacksARequiredParameter()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Axis0.XML"), File.ReadAllText(Path.Combine("config", "Axis0.XML")).Replace("<Kd>50</Kd>", ""));
+            var configuration = new MMComponentConfiguration("X", "Warp3Core.Warp3", MMComponentConnectionType.TCP, "127.0.0.1",
+                new Dictionary<string, string> { { "Enabled", "true" }, { "IniFile", "Axis0.XML" } });
+            configuration.IniFileFolder = folder;
+
+            var e = Assert.Throws<Exception>(() => new Warp3Core.Warp3().SetComponentConfiguration(configuration));
+            Assert.Contains("required configuration parameters were missing", e.Message);
+            Assert.EndsWith(": Kd", e.Message);
         }
     }
 }
