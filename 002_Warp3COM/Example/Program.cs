@@ -42,8 +42,10 @@ public static class Program
         axisCtrl.GetOutputStatus(MappedIOAddress, ref outputStatus);
         Console.WriteLine("GetOutputStatus: " + outputStatus);
         bool input = false;
-        axisCtrl.GetInput(MappedIOAddress, 0, ref input);
-        Console.WriteLine("GetInput: " + input);
+        Console.WriteLine("GetInput: " + axisCtrl.GetInput(MappedIOAddress, 0, ref input) + ", state " + input);
+        Console.WriteLine("SetOutput line 40: " + axisCtrl.SetOutput(MappedIOAddress, 40, true));
+        Console.WriteLine("GetInput line 40: " + axisCtrl.GetInput(MappedIOAddress, 40, ref input));
+        Console.WriteLine("InitAxisFromFile: " + axisCtrl.InitAxisFromFile(1, "Axis1.XML", false));
 
         Console.WriteLine("ClosePort: " + axisCtrl.ClosePort());
         return 0;

@@ -28,7 +28,7 @@ namespace Warp3.Tests
             Assert.Equal(0, otherThread);
             Assert.True(axisCtrl[0]);
             Assert.True(axisCtrl.GetParametersLoaded(1));
-            axisCtrl.InitAxisFromFile(1, "Axis1.XML", false);
+            Assert.True(axisCtrl.InitAxisFromFile(1, "Axis1.XML", false));
             Assert.True(axisCtrl.GetParametersLoaded(1));
             axisCtrl.ClosePort();
         }

@@ -22,7 +22,7 @@ namespace Warp3.Tests
             Warp3Core.Warp3 axis0 = Components(axisCtrl)[0].Warp3Component;
             MMIOState state;
 
-            axisCtrl.SetOutput(MappedIOAddress, 2, true);
+            Assert.True(axisCtrl.SetOutput(MappedIOAddress, 2, true));
             Assert.Equal(MMIOResult.OK, axis0.GetOutputState(2, out state));
             Assert.Equal(MMIOState.Volatile_ioOn, state);
 
@@ -31,15 +31,16 @@ namespace Warp3.Tests
             Assert.Equal(MMIOState.Volatile_ioOff, state);
 
             bool input = true;
-            axisCtrl.GetInput(MappedIOAddress, 1, ref input);
+            Assert.True(axisCtrl.GetInput(MappedIOAddress, 1, ref input));
             Assert.False(input);
             Assert.Equal(MMIOResult.OK, axis0.GetInputState(1, out state));
             Assert.Equal(MMIOState.Volatile_ioOff, state);
 
             Assert.Equal(new[] { "0", "1", "2", "3", "4", "0", "1", "2", "3", "4" }, axisCtrl.GetVirtualIOMap());
 
-            var io = (Warp3MappedIOComponent)Components(axisCtrl)[MappedIOAddress].IOComponent;
-            Assert.False(io.SetIOBit(5, true));
+            // The shipped configuration maps five lines; IOExceptions is false, so a line past them fails quietly.
+            Assert.False(axisCtrl.SetOutput(MappedIOAddress, 40, true));
+            Assert.False(axisCtrl.GetInput(MappedIOAddress, 40, ref input));
             Assert.Equal(MMIOResult.NotSupported, axis0.SetOutputState(5, MMIOState.Volatile_ioOn));
             axisCtrl.ClosePort();
         }

@@ -641,7 +641,7 @@ namespace Warp3COM
                      lngPort, iAddress));
             }
 
-            return false;
+            return ok;
          }
       }
 
@@ -950,8 +950,8 @@ namespace Warp3COM
                ThrowCOMException(e);
             }
 
-            // With IOExceptions false, a failed write raises nothing, and the method returns false
-            // whether or not the write succeeded.
+            // With IOExceptions false, a failed write raises nothing. The caller only sees the
+            // return value.
             if (!ok && _ioExceptions)
             {
                throw new COMException(
@@ -959,7 +959,7 @@ namespace Warp3COM
                      lngPort, iAddress));
             }
 
-            return false;
+            return ok;
          }
       }
 
@@ -1297,7 +1297,7 @@ namespace Warp3COM
                ThrowCOMException(axis);
             }
 
-            return false;
+            return true;
          }
       }
 
