@@ -461,7 +461,7 @@ namespace Warp3Core
 
         /// <summary>
         /// Only OK and MP_InvalidMoveIntoLimit are distinguished; every other code maps to
-        /// Exception with an empty message.
+        /// UndefinedError with an empty message.
         /// </summary>
         public MMAxisMotionResult MotionResultFromMagellanErrorCode(Magellan.MagellanErrorCode errorCode, bool setLastErrorMessage = true)
         {
@@ -1384,7 +1384,7 @@ namespace Warp3Core
                 }
             }
 
-            // LastErrorMessage receives the result name even when the result is OK or Busy.
+            // LastErrorMessage receives the result name even when the result is OKReady or InMotion.
             this.LastErrorMessage = motionResult.ToString();
             return motionResult;
         }
@@ -2123,7 +2123,7 @@ namespace Warp3Core
             lock (this.LockObject)
             {
                 // The device encodes the bit rate as 256 for 10 Mbps and 0 for 100 Mbps; any other
-                // value is reported as ValueError.
+                // value is reported as Error.
                 uint BIT_RATE_10MBPS = 256;
                 uint BIT_RATE_100MBPS = 0;
 
@@ -2513,7 +2513,7 @@ namespace Warp3Core
 
         /// <summary>
         /// Reports the axis state. Latched events in the _eventTestDict table win first, in the
-        /// table's order, so a motion error is reported as EndOfTravel even if other faults are
+        /// table's order, so a motion error is reported as MotionError even if other faults are
         /// also set.
         /// </summary>
         public MMAxisQueryResult GetAxisReady(out MMAxisMotionResult axisMotionResult)
@@ -2558,7 +2558,7 @@ namespace Warp3Core
                     }
                 }
 
-                // Busy remains the answer unless E-stop, a disabled output, the timeout breakpoint
+                // InMotion remains the answer unless E-stop, a disabled output, the timeout breakpoint
                 // or the settled flag says otherwise.
                 axisMotionResult = MMAxisMotionResult.InMotion;
 
@@ -2667,7 +2667,7 @@ namespace Warp3Core
 
         /// <summary>
         /// E-stop is sampled before the flags are cleared, so an E-stop that is still active
-        /// returns EmergencyStop and leaves the brake engaged.
+        /// returns EmergenceStop and leaves the brake engaged.
         /// </summary>
         public MMAxisMotionResult ClearErrors()
         {
@@ -3299,7 +3299,7 @@ namespace Warp3Core
                 return false; // No times computed, doesn't represent motion.
             }
 
-            if (moveProfile == MMAxisMoveProfile.VelocityContouring)
+            if (moveProfile == MMAxisMoveProfile.Custom)
             {
                 return false;
             }
@@ -3371,13 +3371,13 @@ namespace Warp3Core
         {
             lock (this.LockObject)
             {
-                if (this._motionTimeoutResult == MMAxisMotionResult.MotionError || this._motionTimeoutResult == MMAxisMotionResult.OKReady || this._motionTimeoutResult == MMAxisMotionResult.Timeout)
+                if (timeoutResult == MMAxisMotionResult.MotionError || timeoutResult == MMAxisMotionResult.OKReady || timeoutResult == MMAxisMotionResult.Timeout)
                 {
                     this._motionTimeoutResult = timeoutResult;
                     return true;
                 }
 
-                return true;
+                return false;
             }
         }
 
@@ -3528,8 +3528,8 @@ namespace Warp3Core
                     this.ClearPositionError();
                     this.Update();
 
-                    // For Index and IndexPastStop, the first stage only positions the axis; the
-                    // index search follows from there.
+                    // For LimitThenIndex and StopThenIndex, the first stage only positions the
+                    // axis; the index search follows from there.
                     if (homeResult == MMAxisMotionResult.OKReady && (this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.LimitThenIndex || this.ConfigurationSettings.HomeMethod == MMAxisHomeTo.StopThenIndex))
                     {
                         homeResult = this.MoveToIndex(homeDir, this.ConfigurationSettings.HomeVelocity, this.ConfigurationSettings.HomeAccel, this.ConfigurationSettings.HomeDecel, this.ConfigurationSettings.HomeTimeout);
@@ -4656,7 +4656,7 @@ namespace Warp3Core
                     return MMIOResult.ValueError;
                 }
 
-                if (this.GetOutputNames().Contains(outputName))
+                if (this.GetOutputNames().Contains(outputName) || outputName == Warp3.IONAME_AXISOUT)
                 {
                     if (outputName == Warp3.IONAME_AXISOUT)
                     {

@@ -212,6 +212,7 @@ namespace Warp3.Tests
             Assert.False(timeoutSet);
 
             Assert.True(axis.SetMotionTimeoutResult(MMAxisMotionResult.Timeout));
+            Assert.False(axis.SetMotionTimeoutResult(MMAxisMotionResult.Fault));
             axis.MoveConstant(2, 100, 100, 0);
             axis.SetMotionTimeout(0.2);
             Thread.Sleep(500);
@@ -263,6 +264,9 @@ namespace Warp3.Tests
             Assert.Equal(MMIOResult.OK, warp3.GetInputState(4, out state));
             Assert.Equal(MMIOState.Volatile_ioOff, state);
             Assert.Equal(MMIOResult.NotSupported, warp3.SetOutputState("9", MMIOState.Volatile_ioOn));
+            Assert.Equal(MMIOResult.OK, warp3.SetOutputState(Warp3Core.Warp3.IONAME_AXISOUT, MMIOState.Volatile_ioOn));
+            Assert.Equal(MMIOResult.OK, warp3.GetOutputState(Warp3Core.Warp3.IONAME_AXISOUT, out state));
+            Assert.Equal(MMIOState.Volatile_ioOn, state);
             Close(warp3);
         }
     }

@@ -559,7 +559,7 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall();
-            // Drive readiness is judged the same way as the enable state: NoError or InProgress
+            // Drive readiness is judged the same way as the enable state: OKReady or InMotion
             // count as ready.
             return GetAxisEnable(iAddress);
          }
@@ -1159,7 +1159,7 @@ namespace Warp3COM
             case MMAxis.MMAxisMotionResult.OverTemperature:
             case MMAxis.MMAxisMotionResult.StopMotionFlag:
             case MMAxis.MMAxisMotionResult.BadParameter:
-            // NotDefined counts as a failure, so a call that never set its result variable is
+            // UndefinedError counts as a failure, so a call that never set its result variable is
             // reported rather than taken as success.
             case MMAxis.MMAxisMotionResult.UndefinedError:
                ThrowCOMException("Motion result '" + motionResult.ToString() + "' from " + caller);
@@ -1189,7 +1189,7 @@ namespace Warp3COM
                enable = false;
                axis = GetValidAxisObject(iAddress);
                result = axis.GetAxisReady(out axisState);
-               // InProgress counts as enabled, so an axis that is still moving reads as enabled.
+               // InMotion counts as enabled, so an axis that is still moving reads as enabled.
                enable = (axisState == MMAxis.MMAxisMotionResult.OKReady || axisState == MMAxis.MMAxisMotionResult.InMotion);
             }
             catch (Exception e)
@@ -1198,7 +1198,7 @@ namespace Warp3COM
                return false;
             }
 
-            // Throw exception if query failed... especially if query incorrectly implemented (NotDefined)
+            // Throw exception if query failed... especially if query incorrectly implemented (Error)
             ThrowCOMExceptionOnBadQueryResult(result, "GetAxisReady");
             TraceFuncCall(TraceLevel.Verbose, "GetAxisEnable = " + enable + ", axis state = " + axisState);
             return enable;
