@@ -131,6 +131,22 @@ namespace Warp3.Tests
         }
 
         [Fact]
+        public void LibPaths_ResolveAnAssemblyThatOnlyThatFolderHolds()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string name = "LibPathsOnly" + Path.GetFileNameWithoutExtension(folder);
+            var compiled = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = Path.Combine(folder, name + ".dll") }, "public class Probe {}");
+            Assert.Empty(compiled.Errors);
+
+            new MMComponentConfiguration("L", "T", MMComponentConnectionType.TCP, "127.0.0.1",
+                new Dictionary<string, string> { { "LibPaths", folder } });
+
+            Assert.Equal(Path.Combine(folder, name + ".dll"), System.Reflection.Assembly.Load(name).Location);
+        }
+
+        [Fact]
         public void TestForTcpDevice_AnswersForThisMachine()
         {
             Assert.True(MMComponentConnectionHelper.TestForTcpDevice(IPAddress.Loopback, 40100));
