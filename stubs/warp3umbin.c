@@ -4,8 +4,10 @@
  * It is not the real library: it simulates one controller with one axis per TCP address or COM
  * port that is opened, kept for the life of the process. Registers read back what was written;
  * motion takes time at the commanded velocity; travel has limit switches and, a little past each,
- * a hard stop; index pulses come at a fixed pitch; event actions, breakpoints, capture, the I/O
- * peripherals, device defaults and buffers work as the C# code expects of them.
+ * a hard stop, fixed in travel whatever position is set; index pulses come at a fixed pitch; the
+ * motor command follows the position error; the inputs are looped back to the outputs; event
+ * actions, breakpoints, capture, the I/O peripherals, device defaults and buffers work as the C#
+ * code expects of them.
  */
 #include <math.h>
 #include <stdint.h>
@@ -18,9 +20,10 @@
 #define RES_INVALID_PARAMETER 0x4
 #define RES_NOT_CONNECTED 0x1008
 
-/* Travel, in counts: limit switches at +-LIMIT_POS, hard stops at +-HARD_STOP_POS (which sits on an
- * index mark), index pulses every INDEX_PITCH counts. */
-#define LIMIT_POS 20500.0
+/* Travel, in counts from its middle: limit switches from +-LIMIT_POS outward, just past the index
+ * marks at +-20000 (so a home by limit then index ends off the switch), hard stops at
+ * +-HARD_STOP_POS (which sits on an index mark), index pulses every INDEX_PITCH counts. */
+#define LIMIT_POS 20020.0
 #define HARD_STOP_POS 23000.0
 #define INDEX_PITCH 1000.0
 #define INDEX_HALF_WIDTH 30.0
@@ -56,8 +59,8 @@ typedef struct Controller {
     char key[64];
     struct Controller *next;
     double startReal, lastReal, simTime;
-    /* motion state, in counts and counts per second */
-    double actual, commanded, speed, target;
+    /* motion state, in counts and counts per second; origin is where the reported 0 lies in travel */
+    double actual, commanded, speed, target, origin;
     int move;
     /* registers */
     uint16_t profileMode, stopMode, opMode, activeOpMode, signalSense, captureSource, events, activity;
@@ -76,7 +79,7 @@ typedef struct Controller {
     uint16_t ioRegs[256];
     uint32_t defaultCodes[NUM_DEFAULTS], defaultValues[NUM_DEFAULTS];
     int numDefaults;
-    uint16_t inputs, outputs;
+    uint16_t outputs;
     uint16_t temperature, busVoltage;
 } Controller;
 
@@ -106,7 +109,7 @@ static Controller *find_controller(const char *key)
     c->captureArmed = 1;
     c->buffers[0].length = BUFFER_WORDS;
     c->temperature = 25 * 256;
-    c->busVoltage = 24 * 100;
+    c->busVoltage = 35263; /* 48 V at 0.0013612 V per count */
     c->next = controllers;
     controllers = c;
     return c;
@@ -119,16 +122,37 @@ static int on_index(double pos)
     return fabs(pos - round(pos / INDEX_PITCH) * INDEX_PITCH) <= INDEX_HALF_WIDTH;
 }
 
+/* The five input lines are looped back to the five output lines: inputs 0-3 are the low bits of
+ * the input word and input 4 is the home signal, all active-low. */
+static const uint16_t OUTPUT_MASKS[5] = { 0x01, 0x02, 0x10, 0x20, 0x40 };
+
+static uint16_t input_word(Controller *c)
+{
+    uint16_t word = 0;
+    int i;
+    for (i = 0; i < 4; i++)
+        if (!(c->outputs & OUTPUT_MASKS[i])) word |= 1 << i;
+    return word;
+}
+
 /* Each bit is its input's level inverted by its sense bit. The limit switches are wired
  * active-low, so with their sense bits set they read 0 while on the limit; the home input reads
  * 1 while idle; the index reads 1 on an index mark. */
 static uint16_t signal_status(Controller *c)
 {
-    uint16_t level = SIG_HOME;
-    if (c->actual >= LIMIT_POS) level |= SIG_POS_LIMIT;
-    if (c->actual <= -LIMIT_POS) level |= SIG_NEG_LIMIT;
-    if (c->indexNow || on_index(c->actual)) level |= SIG_INDEX;
+    double travel = c->actual - c->origin;
+    uint16_t level = c->outputs & OUTPUT_MASKS[4] ? 0 : SIG_HOME;
+    if (travel >= LIMIT_POS) level |= SIG_POS_LIMIT;
+    if (travel <= -LIMIT_POS) level |= SIG_NEG_LIMIT;
+    if (c->indexNow || on_index(travel)) level |= SIG_INDEX;
     return level ^ c->signalSense;
+}
+
+/* The position loop's output: Kp times the position error, within the motor limit. */
+static int16_t motor_command(Controller *c)
+{
+    double limit = c->reg16[1];
+    return (int16_t)fmax(-limit, fmin(limit, c->positionLoop[0] * (c->commanded - c->actual)));
 }
 
 static void stop_motion(Controller *c)
@@ -179,7 +203,8 @@ static void check_breakpoints(Controller *c)
 
 static void step(Controller *c, double dt)
 {
-    double before = c->actual;
+    double before = c->actual - c->origin, travel;
+    if (c->move != MOVE_NONE) check_breakpoints(c); /* a condition that already holds stops it at once */
     if (c->move == MOVE_POSITION) {
         double left = c->target - c->commanded;
         if (fabs(left) <= c->speed * dt) { c->commanded = c->target; stop_motion(c); }
@@ -187,15 +212,17 @@ static void step(Controller *c, double dt)
     } else if (c->move == MOVE_VELOCITY) {
         c->commanded += c->speed * dt;
     }
-    c->actual = fmax(-HARD_STOP_POS, fmin(HARD_STOP_POS, c->commanded));
-    c->indexNow = floor(before / INDEX_PITCH) != floor(c->actual / INDEX_PITCH) || on_index(c->actual);
+    travel = fmax(-HARD_STOP_POS, fmin(HARD_STOP_POS, c->commanded - c->origin));
+    c->actual = c->origin + travel;
+    c->indexNow = floor(before / INDEX_PITCH) != floor(travel / INDEX_PITCH) || on_index(travel);
     if (c->indexNow && c->captureArmed && c->captureSource == 0) {
-        c->captureValue = (int32_t)round(c->actual / INDEX_PITCH) * (int32_t)INDEX_PITCH;
+        c->captureValue = (int32_t)lround(c->origin + round(travel / INDEX_PITCH) * INDEX_PITCH);
         c->captureArmed = 0;
         c->events |= EV_CAPTURE;
     }
-    if (c->actual >= LIMIT_POS && c->actual > before) { c->events |= EV_POS_LIMIT; apply_action(c, c->eventActions[1]); }
-    if (c->actual <= -LIMIT_POS && c->actual < before) { c->events |= EV_NEG_LIMIT; apply_action(c, c->eventActions[2]); }
+    /* A switch that is on raises its event while the motion drives toward it, even against a stop. */
+    if (travel >= LIMIT_POS && c->commanded - c->origin > before) { c->events |= EV_POS_LIMIT; apply_action(c, c->eventActions[1]); }
+    if (travel <= -LIMIT_POS && c->commanded - c->origin < before) { c->events |= EV_NEG_LIMIT; apply_action(c, c->eventActions[2]); }
     if (c->positionErrorLimit && fabs(c->commanded - c->actual) > c->positionErrorLimit) {
         c->events |= EV_MOTION_ERROR;
         apply_action(c, c->eventActions[3]);
@@ -286,7 +313,7 @@ uint32_t PMDPeriphRead(void *hPeriph, int16_t *data, uint32_t offset, uint32_t l
     (void)offset;
     if (!c) return RES_NOT_CONNECTED;
     for (i = 0; i < length; i++)
-        data[i] = (int16_t)(p->pio == 64 ? 49152 : p->pio == 80 ? (uint16_t)~c->inputs : c->outputs);
+        data[i] = (int16_t)(p->pio == 64 ? 49152 : p->pio == 80 ? input_word(c) : c->outputs);
     return RES_OK;
 }
 
@@ -431,7 +458,7 @@ GET(CommandedPosition, int32_t, lround(c->commanded))
 GET(CommandedVelocity, int32_t, lround(c->speed * cycle_sec(c) * 65536.0))
 GET(CommandedAcceleration, int32_t, c->move != MOVE_NONE ? c->accel : 0)
 GET(ActualPosition, int32_t, lround(c->actual))
-GET(ActualVelocity, int32_t, lround((c->move != MOVE_NONE && fabs(c->actual) < HARD_STOP_POS ? c->speed : 0) * cycle_sec(c) * 65536.0))
+GET(ActualVelocity, int32_t, lround((c->move != MOVE_NONE && fabs(c->actual - c->origin) < HARD_STOP_POS ? c->speed : 0) * cycle_sec(c) * 65536.0))
 GET(PositionError, int32_t, lround(c->commanded - c->actual))
 GET(Time, uint32_t, c->simTime / cycle_sec(c))
 GET(EventStatus, uint16_t, c->events)
@@ -444,6 +471,7 @@ GET(BusVoltage, uint16_t, c->busVoltage)
 uint32_t PMDSetActualPosition(void *hAxis, int32_t position)
 {
     AXIS;
+    c->origin += position - c->actual;
     c->actual = c->commanded = c->target = position;
     return RES_OK;
 }
@@ -451,6 +479,7 @@ uint32_t PMDSetActualPosition(void *hAxis, int32_t position)
 uint32_t PMDAdjustActualPosition(void *hAxis, int32_t delta)
 {
     AXIS;
+    c->origin += delta;
     c->actual += delta;
     c->commanded += delta;
     return RES_OK;
@@ -563,7 +592,7 @@ REG16(UpdateMask, 26)
 REG16(FaultOutMask, 27)
 REG16(OvertemperatureLimit, 28)
 REG32(MotorCommand, int16_t, 29)
-GET(ActiveMotorCommand, int16_t, c->reg32[29])
+GET(ActiveMotorCommand, int16_t, motor_command(c))
 GET(InterruptAxis, uint16_t, 0)
 GET(InstructionError, uint16_t, 0)
 GET(DriveStatus, uint16_t, 0)
@@ -599,13 +628,14 @@ uint32_t PMDGetPositionLoopValue(void *hAxis, uint16_t node, int32_t *value)
     return RES_OK;
 }
 
-#define LOOP_SETGET(NAME, ARRAY) \
+/* The measured current is the motor command on the loops' 2^14 full scale. */
+#define LOOP_SETGET(NAME, ARRAY, ACTUAL_CURRENT_NODE) \
     uint32_t PMDSet##NAME(void *hAxis, uint8_t a, uint8_t p, uint16_t v) { AXIS; if (a >= 4 || p >= 8) return RES_INVALID_PARAMETER; c->ARRAY[a][p] = v; return RES_OK; } \
     uint32_t PMDGet##NAME(void *hAxis, uint8_t a, uint8_t p, uint16_t *v) { AXIS; if (a >= 4 || p >= 8) return RES_INVALID_PARAMETER; *v = c->ARRAY[a][p]; return RES_OK; } \
-    uint32_t PMDGet##NAME##Value(void *hAxis, uint8_t a, uint8_t node, int32_t *v) { AXIS; (void)a; (void)node; *v = 0; return RES_OK; }
+    uint32_t PMDGet##NAME##Value(void *hAxis, uint8_t a, uint8_t node, int32_t *v) { AXIS; (void)a; *v = node == ACTUAL_CURRENT_NODE ? motor_command(c) / 2 : 0; return RES_OK; }
 
-LOOP_SETGET(CurrentLoop, currentLoop)
-LOOP_SETGET(FOC, foc)
+LOOP_SETGET(CurrentLoop, currentLoop, 1)
+LOOP_SETGET(FOC, foc, 8)
 
 uint32_t PMDGetPhaseCommand(void *hAxis, uint16_t phase, int16_t *command) { AXIS; (void)phase; *command = 0; return RES_OK; }
 

@@ -59,7 +59,7 @@ namespace Warp3.Tests
         }
 
         [Fact]
-        public void HomeAxis_EndsAtZero_AndMoveToNegLimitBacksOffTheNegativeLimit()
+        public void HomeAxis_EndsAtZero_TheNegativeLimitLiesAtTheHomePoint_AndThePositiveOneATravelAway()
         {
             var axisCtrl = new AxisCtrl();
             Assert.True(axisCtrl.OpenPort(1, 115200));
@@ -73,7 +73,12 @@ namespace Warp3.Tests
             bool onLimit;
             Axis0(axisCtrl).GetNegativeLimit(out onLimit);
             Assert.False(onLimit);
-            Assert.True(axisCtrl.GetPos(0) < -20000);
+            Assert.InRange(axisCtrl.GetPos(0), -20, 20);
+
+            Assert.True(axisCtrl.MoveToPosLimit(0, Velocity, Accel, Accel));
+            Axis0(axisCtrl).GetPositiveLimit(out onLimit);
+            Assert.False(onLimit);
+            Assert.InRange(axisCtrl.GetPos(0), 39900, 40100);
             axisCtrl.ClosePort();
         }
 

@@ -90,11 +90,11 @@ namespace Warp3.Tests
             Assert.Equal(MMAxisMotionResult.OKReady, axis.WaitReady(5));
             Assert.Equal(MMAxisMotionResult.OKReady, axis.MoveTo(MMAxisMoveProfile.SCurve, 3.0, new MMAxisSpeed { Velocity = 20, Accel = 200, Decel = 200 }));
             Assert.Equal(MMAxisMotionResult.OKReady, axis.WaitReady(5));
-            var instruction = new MMAxisMoveInstruction { ProfileMode = MMAxisMoveProfile.Trapezoidal, Coord = -1.0, Velocity = 20, Accel = 200, Decel = 200 };
+            var instruction = new MMAxisMoveInstruction { ProfileMode = MMAxisMoveProfile.Trapezoidal, Coord = 1.0, Velocity = 20, Accel = 200, Decel = 200 };
             Assert.Equal(MMAxisMotionResult.OKReady, axis.MoveTo(instruction));
             Assert.Equal(MMAxisMotionResult.OKReady, axis.WaitReady(5));
             axis.GetCurrentPosition(out position);
-            Assert.Equal(-1.0, position);
+            Assert.Equal(1.0, position);
 
             bool inMotion;
             Assert.Equal(MMAxisMotionResult.OKReady, axis.MoveConstant(5, 100, 100, 0));
@@ -159,6 +159,7 @@ namespace Warp3.Tests
 
             Assert.Equal(MMAxisQueryResult.OK, axis.GetTemperature(out value));
             Assert.Equal(MMAxisQueryResult.OK, axis.GetBusVoltage(out value));
+            Assert.InRange(value, 35.0, 58.0);
             double firstTime, laterTime;
             axis.GetTimeSinceReset(out firstTime);
             Thread.Sleep(50);
