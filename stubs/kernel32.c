@@ -1,5 +1,5 @@
 /*
- * Stand-in for the few Windows kernel32 functions that the C# code imports (LoadLibrary,
+ * Stand-in for the few Windows kernel32 functions that the C# code imports (LoadLibraryW,
  * LoadLibraryExW, GetProcAddress, FreeLibrary), built as libkernel32.so so that Mono finds it
  * for DllImport("kernel32"). It works over dlopen/dlsym/dlclose; failures set errno, which
  * Marshal.GetLastWin32Error reports under Mono.
@@ -7,7 +7,9 @@
 #include <dlfcn.h>
 #include <errno.h>
 #include <stdint.h>
+#include <stdio.h>
 #include <stdlib.h>
+#include <string.h>
 
 /* Each handle that dlopen gave out, with the load references it still holds. */
 struct loaded { void *handle; int refs; struct loaded *next; };
@@ -36,6 +38,12 @@ static char *utf16_to_utf8(const uint16_t *w)
 static void *load_utf8(const char *path)
 {
     void *h = dlopen(path, RTLD_NOW | RTLD_LOCAL);
+    if (!h && !strchr(path, '/')) {
+        /* A bare file name is also looked for in the current folder, as Windows does. */
+        char local[4096];
+        snprintf(local, sizeof local, "./%s", path);
+        h = dlopen(local, RTLD_NOW | RTLD_LOCAL);
+    }
     if (!h) { errno = ENOENT; return NULL; }
     struct loaded *l;
     for (l = loaded_list; l; l = l->next) {
@@ -59,12 +67,6 @@ void *LoadLibraryW(const uint16_t *fileName)
 void *LoadLibraryExW(const uint16_t *fileName, void *file, uint32_t flags)
 {
     (void)file; (void)flags;
-    return LoadLibraryW(fileName);
-}
-
-/* CharSet.Auto is Unicode under Mono, so every entry that takes a path takes UTF-16. */
-void *LoadLibrary(const uint16_t *fileName)
-{
     return LoadLibraryW(fileName);
 }
 

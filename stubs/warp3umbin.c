@@ -52,18 +52,18 @@ enum { PROFILE_TRAPEZOIDAL, PROFILE_VELOCITY, PROFILE_SCURVE };
 enum { MOVE_NONE, MOVE_POSITION, MOVE_VELOCITY };
 enum { TRIGGER_TIME = 7, TRIGGER_EVENT = 8, TRIGGER_SIGNAL = 10 };
 
-typedef struct Breakpoint { uint16_t axis; uint8_t action, trigger; int32_t value; uint16_t updateMask; } Breakpoint;
+typedef struct Breakpoint { uint16_t axis; uint8_t action, trigger; int32_t value; } Breakpoint;
 typedef struct Buffer { uint32_t start, length, readIndex, writeIndex; } Buffer;
 
 typedef struct Controller {
     char key[64];
     struct Controller *next;
-    double startReal, lastReal, simTime;
+    double lastReal, simTime;
     /* motion state, in counts and counts per second; origin is where the reported 0 lies in travel */
     double actual, commanded, speed, target, origin;
     int move;
     /* registers */
-    uint16_t profileMode, stopMode, opMode, activeOpMode, signalSense, captureSource, events, activity;
+    uint16_t profileMode, stopMode, activeOpMode, signalSense, captureSource, events, activity;
     int32_t position, velocity, captureValue;
     uint32_t accel, decel, jerk, startVelocity, sampleTimeUs, positionErrorLimit;
     int dirty, captureArmed, indexNow;
@@ -72,11 +72,9 @@ typedef struct Controller {
     uint16_t eventActions[8];
     int32_t positionLoop[32];
     uint16_t foldback[4], currentLoop[4][8], foc[4][8], busLimits[8];
-    uint32_t chipDefaults[64];
     Breakpoint breakpoints[2];
     Buffer buffers[4];
     int32_t memory[BUFFER_WORDS];
-    uint16_t ioRegs[256];
     uint32_t defaultCodes[NUM_DEFAULTS], defaultValues[NUM_DEFAULTS];
     int numDefaults;
     uint16_t outputs;
@@ -102,9 +100,9 @@ static Controller *find_controller(const char *key)
         if (strcmp(c->key, key) == 0) return c;
     c = calloc(1, sizeof *c);
     snprintf(c->key, sizeof c->key, "%s", key);
-    c->startReal = c->lastReal = now_seconds();
+    c->lastReal = now_seconds();
     c->sampleTimeUs = 204;
-    c->opMode = c->activeOpMode = 1;
+    c->activeOpMode = 1;
     c->activity = ACT_SETTLED;
     c->captureArmed = 1;
     c->buffers[0].length = BUFFER_WORDS;
@@ -255,15 +253,10 @@ static Controller *attached(void *h)
 }
 
 #define AXIS Controller *c = attached(hAxis); if (!c) return RES_NOT_CONNECTED
-#define SETGET(NAME, TYPE, FIELD) \
-    uint32_t PMDSet##NAME(void *hAxis, TYPE v) { AXIS; c->FIELD = v; return RES_OK; } \
-    uint32_t PMDGet##NAME(void *hAxis, TYPE *v) { AXIS; *v = (TYPE)c->FIELD; return RES_OK; }
-#define MOTION_SETGET(NAME, TYPE, FIELD) \
-    uint32_t PMDSet##NAME(void *hAxis, TYPE v) { AXIS; c->FIELD = v; c->dirty = 1; return RES_OK; } \
-    uint32_t PMDGet##NAME(void *hAxis, TYPE *v) { AXIS; *v = (TYPE)c->FIELD; return RES_OK; }
-#define REG16(NAME, INDEX) SETGET(NAME, uint16_t, reg16[INDEX])
-#define REG32(NAME, TYPE, INDEX) SETGET(NAME, TYPE, reg32[INDEX])
+#define SET(NAME, TYPE, FIELD) uint32_t PMDSet##NAME(void *hAxis, TYPE v) { AXIS; c->FIELD = v; return RES_OK; }
 #define GET(NAME, TYPE, EXPR) uint32_t PMDGet##NAME(void *hAxis, TYPE *v) { AXIS; *v = (TYPE)(EXPR); return RES_OK; }
+#define SETGET(NAME, TYPE, FIELD) SET(NAME, TYPE, FIELD) GET(NAME, TYPE, c->FIELD)
+#define REG16(NAME, INDEX) SET(NAME, uint16_t, reg16[INDEX])
 
 /* ---- handles, peripherals, devices ---- */
 
@@ -403,23 +396,22 @@ uint32_t PMDGetVersion(void *hAxis, uint16_t *family, uint16_t *motorType, uint1
     uint16_t *specialAndChipCount, uint16_t *custom, uint16_t *major, uint16_t *minor)
 {
     AXIS;
-    *family = 7; *motorType = c->reg16[0] ? c->reg16[0] : 1; *numberAxes = 1; *specialAndChipCount = 3;
+    *family = 7; *motorType = 1; *numberAxes = 1; *specialAndChipCount = 3;
     *custom = 0; *major = 2; *minor = 1;
     return RES_OK;
 }
 
-GET(Version32, uint32_t, 0x07010201)
-
 /* ---- profile and motion ---- */
 
-SETGET(ProfileMode, uint16_t, profileMode)
-MOTION_SETGET(Position, int32_t, position)
-MOTION_SETGET(Velocity, int32_t, velocity)
-SETGET(StartVelocity, uint32_t, startVelocity)
-SETGET(Acceleration, uint32_t, accel)
-SETGET(Deceleration, uint32_t, decel)
-SETGET(Jerk, uint32_t, jerk)
-SETGET(StopMode, uint16_t, stopMode)
+SET(ProfileMode, uint16_t, profileMode)
+uint32_t PMDSetPosition(void *hAxis, int32_t v) { AXIS; c->position = v; c->dirty = 1; return RES_OK; }
+GET(Position, int32_t, c->position)
+uint32_t PMDSetVelocity(void *hAxis, int32_t v) { AXIS; c->velocity = v; c->dirty = 1; return RES_OK; }
+SET(StartVelocity, uint32_t, startVelocity)
+SET(Acceleration, uint32_t, accel)
+SET(Deceleration, uint32_t, decel)
+SET(Jerk, uint32_t, jerk)
+SET(StopMode, uint16_t, stopMode)
 SETGET(PositionErrorLimit, uint32_t, positionErrorLimit)
 SETGET(SampleTime, uint32_t, sampleTimeUs)
 SETGET(SignalSense, uint16_t, signalSense)
@@ -452,11 +444,6 @@ uint32_t PMDUpdate(void *hAxis)
     return RES_OK;
 }
 
-uint32_t PMDMultiUpdate(void *hAxis, uint16_t mask) { (void)mask; return PMDUpdate(hAxis); }
-
-GET(CommandedPosition, int32_t, lround(c->commanded))
-GET(CommandedVelocity, int32_t, lround(c->speed * cycle_sec(c) * 65536.0))
-GET(CommandedAcceleration, int32_t, c->move != MOVE_NONE ? c->accel : 0)
 GET(ActualPosition, int32_t, lround(c->actual))
 GET(ActualVelocity, int32_t, lround((c->move != MOVE_NONE && fabs(c->actual - c->origin) < HARD_STOP_POS ? c->speed : 0) * cycle_sec(c) * 65536.0))
 GET(PositionError, int32_t, lround(c->commanded - c->actual))
@@ -476,15 +463,6 @@ uint32_t PMDSetActualPosition(void *hAxis, int32_t position)
     return RES_OK;
 }
 
-uint32_t PMDAdjustActualPosition(void *hAxis, int32_t delta)
-{
-    AXIS;
-    c->origin += delta;
-    c->actual += delta;
-    c->commanded += delta;
-    return RES_OK;
-}
-
 uint32_t PMDClearPositionError(void *hAxis) { AXIS; c->commanded = c->actual; return RES_OK; }
 
 uint32_t PMDResetEventStatus(void *hAxis, uint16_t mask) { AXIS; c->events &= mask; return RES_OK; }
@@ -492,12 +470,10 @@ uint32_t PMDResetEventStatus(void *hAxis, uint16_t mask) { AXIS; c->events &= ma
 uint32_t PMDSetOperatingMode(void *hAxis, uint16_t mode)
 {
     AXIS;
-    c->opMode = c->activeOpMode = mode;
+    c->activeOpMode = mode;
     if (!(mode & OUTPUT_ENABLED)) { stop_motion(c); c->commanded = c->actual; }
     return RES_OK;
 }
-
-uint32_t PMDRestoreOperatingMode(void *hAxis) { AXIS; c->activeOpMode = c->opMode; return RES_OK; }
 
 uint32_t PMDSetEventAction(void *hAxis, uint16_t eventType, uint16_t action)
 {
@@ -527,12 +503,13 @@ uint32_t PMDGetBreakpoint(void *hAxis, uint16_t id, uint16_t *sourceAxis, uint8_
     return RES_OK;
 }
 
-#define BREAKPOINT_SETGET(NAME, TYPE, FIELD) \
-    uint32_t PMDSet##NAME(void *hAxis, uint16_t id, TYPE v) { AXIS; if (id > 1) return RES_INVALID_PARAMETER; c->breakpoints[id].FIELD = v; return RES_OK; } \
-    uint32_t PMDGet##NAME(void *hAxis, uint16_t id, TYPE *v) { AXIS; if (id > 1) return RES_INVALID_PARAMETER; *v = c->breakpoints[id].FIELD; return RES_OK; }
-
-BREAKPOINT_SETGET(BreakpointValue, int32_t, value)
-BREAKPOINT_SETGET(BreakpointUpdateMask, uint16_t, updateMask)
+uint32_t PMDSetBreakpointValue(void *hAxis, uint16_t id, int32_t value)
+{
+    AXIS;
+    if (id > 1) return RES_INVALID_PARAMETER;
+    c->breakpoints[id].value = value;
+    return RES_OK;
+}
 
 /* Reading the captured position re-arms the capture. */
 uint32_t PMDGetCaptureValue(void *hAxis, int32_t *position)
@@ -551,93 +528,70 @@ uint32_t PMDReset(void *hAxis)
     stop_motion(c);
     c->commanded = c->actual;
     c->events = 0;
-    c->opMode = c->activeOpMode = 1;
+    c->activeOpMode = 1;
     c->dirty = 0;
     memset(c->breakpoints, 0, sizeof c->breakpoints);
     memset(c->eventActions, 0, sizeof c->eventActions);
     return RES_OK;
 }
 
-uint32_t PMDNoOperation(void *hAxis) { AXIS; return RES_OK; }
-
 /* ---- registers that only hold what was written ---- */
 
-REG16(MotorType, 0)
-REG16(MotorLimit, 1)
-REG32(MotorBias, int16_t, 2)
-REG16(SettleTime, 3)
-REG16(SettleWindow, 4)
+SETGET(MotorLimit, uint16_t, reg16[1])
+SETGET(MotorBias, int16_t, reg32[2])
+SETGET(SettleTime, uint16_t, reg16[3])
+SETGET(SettleWindow, uint16_t, reg16[4])
 REG16(TrackingWindow, 5)
 REG16(MotionCompleteMode, 6)
-REG32(GearRatio, int32_t, 7)
+SET(GearRatio, int32_t, reg32[7])
 REG16(ActualPositionUnits, 8)
 REG16(EncoderSource, 9)
-REG16(EncoderModulus, 10)
-REG16(OutputMode, 11)
 REG16(PWMFrequency, 12)
-REG16(CommutationMode, 13)
+SETGET(CommutationMode, uint16_t, reg16[13])
 REG16(PhaseInitializeMode, 14)
 REG16(PhasePrescale, 15)
 REG16(PhaseCounts, 16)
 REG16(PhaseInitializeTime, 17)
-REG16(PhaseOffset, 18)
-REG16(PhaseAngle, 19)
 REG16(PhaseCorrectionMode, 20)
 REG16(InterruptMask, 21)
-REG16(TraceMode, 22)
-REG16(TracePeriod, 23)
-REG16(StepRange, 24)
 REG16(CurrentControlMode, 25)
-REG16(UpdateMask, 26)
 REG16(FaultOutMask, 27)
 REG16(OvertemperatureLimit, 28)
-REG32(MotorCommand, int16_t, 29)
 GET(ActiveMotorCommand, int16_t, motor_command(c))
-GET(InterruptAxis, uint16_t, 0)
 GET(InstructionError, uint16_t, 0)
-GET(DriveStatus, uint16_t, 0)
 GET(DriveFaultStatus, uint16_t, 0)
-GET(TraceStatus, uint16_t, 0)
-GET(TraceCount, uint32_t, 0)
-GET(Checksum, uint32_t, c->reg16[0] + c->sampleTimeUs)
-uint32_t PMDClearInterrupt(void *hAxis) { AXIS; return RES_OK; }
 uint32_t PMDClearDriveFaultStatus(void *hAxis) { AXIS; return RES_OK; }
 
-#define PAIR_SETGET(NAME, TA, FA, TB, FB) \
-    uint32_t PMDSet##NAME(void *hAxis, TA a, TB b) { AXIS; c->FA = a; c->FB = b; return RES_OK; } \
-    uint32_t PMDGet##NAME(void *hAxis, TA *a, TB *b) { AXIS; *a = (TA)c->FA; *b = (TB)c->FB; return RES_OK; }
+#define PAIR_SET(NAME, TA, FA, TB, FB) \
+    uint32_t PMDSet##NAME(void *hAxis, TA a, TB b) { AXIS; c->FA = a; c->FB = b; return RES_OK; }
 
-PAIR_SETGET(GearMaster, uint16_t, reg16[30], uint16_t, reg16[31])
-PAIR_SETGET(EncoderToStepRatio, uint16_t, reg16[32], uint16_t, reg16[33])
-PAIR_SETGET(AuxiliaryEncoderSource, uint8_t, reg16[34], uint16_t, reg16[35])
+PAIR_SET(GearMaster, uint16_t, reg16[30], uint16_t, reg16[31])
+PAIR_SET(EncoderToStepRatio, uint16_t, reg16[32], uint16_t, reg16[33])
+PAIR_SET(AuxiliaryEncoderSource, uint8_t, reg16[34], uint16_t, reg16[35])
 
-#define INDEXED_SETGET(NAME, TI, TV, ARRAY, SIZE) \
-    uint32_t PMDSet##NAME(void *hAxis, TI i, TV v) { AXIS; if (i >= SIZE) return RES_INVALID_PARAMETER; c->ARRAY[i] = v; return RES_OK; } \
+#define INDEXED_SET(NAME, TI, TV, ARRAY, SIZE) \
+    uint32_t PMDSet##NAME(void *hAxis, TI i, TV v) { AXIS; if (i >= SIZE) return RES_INVALID_PARAMETER; c->ARRAY[i] = v; return RES_OK; }
+#define INDEXED_SETGET(NAME, TI, TV, ARRAY, SIZE) INDEXED_SET(NAME, TI, TV, ARRAY, SIZE) \
     uint32_t PMDGet##NAME(void *hAxis, TI i, TV *v) { AXIS; if (i >= SIZE) return RES_INVALID_PARAMETER; *v = (TV)c->ARRAY[i]; return RES_OK; }
 
 INDEXED_SETGET(PositionLoop, uint16_t, int32_t, positionLoop, 32)
 INDEXED_SETGET(CurrentFoldback, uint16_t, uint16_t, foldback, 4)
-INDEXED_SETGET(BusVoltageLimits, uint16_t, uint16_t, busLimits, 8)
-INDEXED_SETGET(Default, uint16_t, uint32_t, chipDefaults, 64)
+INDEXED_SET(BusVoltageLimits, uint16_t, uint16_t, busLimits, 8)
 
-uint32_t PMDGetPositionLoopValue(void *hAxis, uint16_t node, int32_t *value)
+#define LOOP_SET(NAME, ARRAY) \
+    uint32_t PMDSet##NAME(void *hAxis, uint8_t a, uint8_t p, uint16_t v) { AXIS; if (a >= 4 || p >= 8) return RES_INVALID_PARAMETER; c->ARRAY[a][p] = v; return RES_OK; }
+
+LOOP_SET(CurrentLoop, currentLoop)
+LOOP_SET(FOC, foc)
+
+/* The measured current is the motor command on the loop's 2^14 full scale. */
+uint32_t PMDGetFOCValue(void *hAxis, uint8_t loop, uint8_t node, int32_t *value)
 {
     AXIS;
-    (void)node;
-    *value = (int32_t)lround(c->commanded - c->actual);
+    (void)loop;
+    *value = node == 8 ? motor_command(c) / 2 : 0;
     return RES_OK;
 }
-
-/* The measured current is the motor command on the loops' 2^14 full scale. */
-#define LOOP_SETGET(NAME, ARRAY, ACTUAL_CURRENT_NODE) \
-    uint32_t PMDSet##NAME(void *hAxis, uint8_t a, uint8_t p, uint16_t v) { AXIS; if (a >= 4 || p >= 8) return RES_INVALID_PARAMETER; c->ARRAY[a][p] = v; return RES_OK; } \
-    uint32_t PMDGet##NAME(void *hAxis, uint8_t a, uint8_t p, uint16_t *v) { AXIS; if (a >= 4 || p >= 8) return RES_INVALID_PARAMETER; *v = c->ARRAY[a][p]; return RES_OK; } \
-    uint32_t PMDGet##NAME##Value(void *hAxis, uint8_t a, uint8_t node, int32_t *v) { AXIS; (void)a; *v = node == ACTUAL_CURRENT_NODE ? motor_command(c) / 2 : 0; return RES_OK; }
-
-LOOP_SETGET(CurrentLoop, currentLoop, 1)
-LOOP_SETGET(FOC, foc, 8)
-
-uint32_t PMDGetPhaseCommand(void *hAxis, uint16_t phase, int16_t *command) { AXIS; (void)phase; *command = 0; return RES_OK; }
 
 uint32_t PMDSetAxisOutMask(void *hAxis, uint16_t sourceAxis, uint8_t sourceRegister, uint16_t selectionMask, uint16_t senseMask)
 {
@@ -646,56 +600,14 @@ uint32_t PMDSetAxisOutMask(void *hAxis, uint16_t sourceAxis, uint8_t sourceRegis
     return RES_OK;
 }
 
-uint32_t PMDSetSerialPortMode(void *hAxis, uint8_t baud, uint8_t parity, uint8_t stopBits, uint8_t protocol, uint8_t multiDropId)
-{
-    AXIS;
-    c->reg16[40] = baud; c->reg16[41] = parity; c->reg16[42] = stopBits; c->reg16[43] = protocol; c->reg16[44] = multiDropId;
-    return RES_OK;
-}
-
-uint32_t PMDWriteIO(void *hAxis, uint16_t address, uint16_t data) { AXIS; c->ioRegs[address & 0xFF] = data; return RES_OK; }
-uint32_t PMDReadIO(void *hAxis, uint16_t address, uint16_t *data) { AXIS; *data = c->ioRegs[address & 0xFF]; return RES_OK; }
-uint32_t PMDReadAnalog(void *hAxis, uint16_t port, uint16_t *value) { AXIS; (void)port; *value = c->busVoltage; return RES_OK; }
-
-/* ---- trace set-up, held only ---- */
-
-uint32_t PMDSetTraceVariable(void *hAxis, uint16_t number, uint16_t traceAxis, uint8_t variable)
-{
-    AXIS;
-    if (number >= 4) return RES_INVALID_PARAMETER;
-    c->reg16[45 + number] = (uint16_t)(traceAxis << 8 | variable);
-    return RES_OK;
-}
-
-uint32_t PMDGetTraceVariable(void *hAxis, uint16_t number, uint16_t *traceAxis, uint8_t *variable)
-{
-    AXIS;
-    if (number >= 4) return RES_INVALID_PARAMETER;
-    *traceAxis = c->reg16[45 + number] >> 8;
-    *variable = c->reg16[45 + number] & 0xFF;
-    return RES_OK;
-}
-
-#define TRACE_TRIGGER(NAME, INDEX) \
-    uint32_t PMDSet##NAME(void *hAxis, uint16_t axis, uint8_t condition, uint8_t bit, uint8_t state) \
-    { AXIS; c->reg32[INDEX] = axis << 24 | condition << 16 | bit << 8 | state; return RES_OK; } \
-    uint32_t PMDGet##NAME(void *hAxis, uint16_t *axis, uint8_t *condition, uint8_t *bit, uint8_t *state) \
-    { AXIS; uint32_t v = (uint32_t)c->reg32[INDEX]; *axis = v >> 24; *condition = (v >> 16) & 0xFF; *bit = (v >> 8) & 0xFF; *state = v & 0xFF; return RES_OK; }
-
-TRACE_TRIGGER(TraceStart, 40)
-TRACE_TRIGGER(TraceStop, 41)
-
 /* ---- buffers: read and write indexes advance by one on each access ---- */
 
 #define BUFFER Buffer *b; AXIS; if (id >= 4) return RES_INVALID_PARAMETER; b = &c->buffers[id]
-#define BUFFER_SETGET(NAME, FIELD) \
-    uint32_t PMDSet##NAME(void *hAxis, uint16_t id, uint32_t v) { BUFFER; b->FIELD = v; return RES_OK; } \
-    uint32_t PMDGet##NAME(void *hAxis, uint16_t id, uint32_t *v) { BUFFER; *v = b->FIELD; return RES_OK; }
+#define BUFFER_SET(NAME, FIELD) \
+    uint32_t PMDSet##NAME(void *hAxis, uint16_t id, uint32_t v) { BUFFER; b->FIELD = v; return RES_OK; }
 
-BUFFER_SETGET(BufferStart, start)
-BUFFER_SETGET(BufferLength, length)
-BUFFER_SETGET(BufferReadIndex, readIndex)
-BUFFER_SETGET(BufferWriteIndex, writeIndex)
+BUFFER_SET(BufferReadIndex, readIndex)
+BUFFER_SET(BufferWriteIndex, writeIndex)
 
 uint32_t PMDWriteBuffer(void *hAxis, uint16_t id, int32_t data)
 {

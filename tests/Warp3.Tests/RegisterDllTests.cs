@@ -16,9 +16,10 @@ namespace Warp3.Tests
         }
 
         [Fact]
-        public void Main_StopsOnALibraryWithoutDllRegisterServer()
+        public void Main_LoadsABareFileNameFromTheCurrentFolder_AndStopsWithoutDllRegisterServer()
         {
-            string library = Path.GetFullPath("Warp3.umbin.dll");
+            string library = "Warp3.umbin.dll";
+            Assert.True(File.Exists(library));
 
             var e = Assert.Throws<COMException>(() => RegisterDll.Main(new[] { library }));
             Assert.Contains("Unable to load 'DllRegisterServer' from '" + library + "'", e.Message);
