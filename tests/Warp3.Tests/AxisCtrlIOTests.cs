@@ -1,4 +1,3 @@
-using System.Reflection;
 using MethodManager.Common;
 using Warp3COM;
 using Xunit;
@@ -9,17 +8,12 @@ namespace Warp3.Tests
     {
         private const int MappedIOAddress = 15;
 
-        private static ComponentInfo[] Components(AxisCtrl axisCtrl)
-        {
-            return (ComponentInfo[])typeof(AxisCtrl).GetField("_dllComponentInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(axisCtrl);
-        }
-
         [Fact]
         public void SetOutput_AtTheMappedAddress_ReachesTheControllerOutput_AndTheLoopedBackInputFollowsIt()
         {
             var axisCtrl = new AxisCtrl();
             Assert.True(axisCtrl.OpenPort(1, 115200));
-            Warp3Core.Warp3 axis0 = Components(axisCtrl)[0].Warp3Component;
+            Warp3Core.Warp3 axis0 = AxisCtrlMotionTests.Axis0(axisCtrl);
             MMIOState state;
             bool input = false;
 
