@@ -15,11 +15,11 @@ namespace Warp3.Tests
         private const string ConfigXml =
             "<Warp3COM>" +
             "<CustomComponents>Pump, ,Gripper</CustomComponents>" +
-            "<Application><ConfigDir>axes</ConfigDir><ShowSetup>false</ShowSetup></Application>" +
+            "<Application><!--folder--><ConfigDir>axes</ConfigDir><!--setup--><ShowSetup>false</ShowSetup><ShowSetup>true</ShowSetup></Application>" +
             "<Axis><Name>X</Name><Type>Warp3Core.Warp3</Type><Enabled>true</Enabled><ConnectionType>TCP</ConnectionType><Connection>127.0.0.1</Connection></Axis>" +
             "<Axis><Name>Y</Name><Type>Warp3Core.Warp3</Type><ConnectionType>RS232</ConnectionType><Connection>3</Connection></Axis>" +
             "<Pump><Name>P</Name></Pump>" +
-            "<Flag/>" +
+            "<Flag/><Flag/>" +
             "</Warp3COM>";
 
         private static string WriteTemp(string text)
@@ -43,6 +43,7 @@ namespace Warp3.Tests
             Assert.Equal("Pump", configs[2].Category);
             Assert.Equal("axes", MMComponentConfigurationFileReader.TryGetCustomValue(customData, "Application", "ConfigDir"));
             Assert.Equal("none", MMComponentConfigurationFileReader.TryGetCustomValue(customData, "Application", "Missing", "none"));
+            Assert.Equal("true", MMComponentConfigurationFileReader.TryGetCustomValue(customData, "Application", "ShowSetup"));
             Assert.True(customData[""].ContainsKey("Flag"));
         }
 
@@ -56,6 +57,7 @@ namespace Warp3.Tests
             Assert.Equal(3, configs.Count);
             Assert.Single(entries);
             Assert.Equal("Application", entries[0][MMComponentConfigurationFileReader.CATEGORY_TAG]);
+            Assert.Equal("axes", entries[0]["ConfigDir"]);
         }
 
         [Fact]

@@ -214,7 +214,8 @@ namespace MethodManager.Motion.Component
         }
 
         /// <summary>
-        /// Unlike ParseXmlNode, Add throws ArgumentException on a repeated child element name.
+        /// Like ParseXmlNode, a repeated child name (comments all share "#comment") keeps only its
+        /// first value.
         /// </summary>
         public static Dictionary<string, string> ParseXmlNodeToDictionary(XmlNode node)
         {
@@ -227,7 +228,10 @@ namespace MethodManager.Motion.Component
             {
                 tagName = n.Name.Trim();
                 tagValue = n.InnerText.Trim();
-                dictionary.Add(tagName, tagValue);
+                if (!dictionary.ContainsKey(tagName))
+                {
+                    dictionary.Add(tagName, tagValue);
+                }
             }
             return dictionary;
         }

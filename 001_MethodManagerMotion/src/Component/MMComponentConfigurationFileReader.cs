@@ -52,12 +52,15 @@ namespace MethodManager.Motion.Component
                 lookForCategories = new List<string>(deviceSpecificCategories);
             }
 
-            // Without a leading slash this matches the document element only; if neither name
-            // exists, the ChildNodes call below throws NullReferenceException.
+            // Without a leading slash this matches the document element only.
             XmlNode configurationSettings = xmlFile.SelectSingleNode(PRIMARY_NODE_NAME);        // name is different in syringe pump
             if (configurationSettings == null)
             {
                 configurationSettings = xmlFile.SelectSingleNode(PRIMARY_NODE_NAME_OLD);        // name is different in syringe pump
+            }
+            if (configurationSettings == null)
+            {
+                throw new Exception(string.Format("'{0}' has neither a {1} nor a {2} root element.", configFileName, PRIMARY_NODE_NAME, PRIMARY_NODE_NAME_OLD));
             }
             XmlNodeList categoryNodes = configurationSettings.ChildNodes;
 
@@ -76,8 +79,8 @@ namespace MethodManager.Motion.Component
                 // children is never loaded.
                 if (nodeElements.Count == 0)
                 {
-                    // Two childless elements with the same name make Add throw.
-                    customData[""].Add(categoryNode.Name, "");
+                    // Two childless elements (or comments) with the same name make one entry.
+                    customData[""][categoryNode.Name] = "";
                 }
                 else if (categoryList.Contains(categoryNode.Name))
                 {
@@ -92,8 +95,8 @@ namespace MethodManager.Motion.Component
                 }
                 else
                 {
-                    // A repeated custom element replaces the earlier one's data, but a repeated
-                    // child inside one element throws.
+                    // A repeated custom element replaces the earlier one's data, and so does a
+                    // repeated child inside one element.
                     customData[categoryNode.Name] = new Dictionary<string, string>();
                     XmlNodeList cNodes = categoryNode.ChildNodes;
                     if (cNodes != null)
@@ -102,7 +105,7 @@ namespace MethodManager.Motion.Component
                         {
                             string tagName = cn.Name.Trim();
                             string tagValue = cn.InnerText.Trim();
-                            customData[categoryNode.Name].Add(tagName, tagValue);
+                            customData[categoryNode.Name][tagName] = tagValue;
                         }
                     }
                 }

@@ -16,9 +16,13 @@ namespace MethodManager.Motion.Component
         public abstract string GetConnectionStatus();
 
         // per MSDN: It must be volatile so that its value will never be cached; 
-        // this is necessary because its value can be changed by multiple threads.
+        // each thread keeps its own address and result, so overlapping tests on two threads do
+        // not overwrite each other.
+        [ThreadStatic]
         private static volatile byte[] _ipTestAddressBytes = null;
+        [ThreadStatic]
         private static volatile bool _ipTestAddressOK = false;
+        [ThreadStatic]
         private static volatile uint _testAddressPort = 0;
         // arbitrary time value that could be changed if network speed is too slow.
         private static volatile int _timeoutMs = 1000;
@@ -37,19 +41,21 @@ namespace MethodManager.Motion.Component
 
             try
             {
-                Ping pingSender = new Ping();
-
-                PingReply reply = pingSender.Send(testAddress, _timeoutMs);
-
-                if (reply.Status == IPStatus.Success)
+                using (Ping pingSender = new Ping())
                 {
-                    _ipTestAddressOK = true;
+                    PingReply reply = pingSender.Send(testAddress, _timeoutMs);
+
+                    if (reply.Status == IPStatus.Success)
+                    {
+                        _ipTestAddressOK = true;
+                    }
                 }
             }
             catch (Exception ex1)
             {
                 Console.WriteLine("TestIPAddress() encountered an exception: " + ex1.Message);
             }
+            testSocket.Close();
         }
 
         // This method tests for responses with a timeout
@@ -58,8 +64,6 @@ namespace MethodManager.Motion.Component
         // returns true if it's OK to try opening the Ethernet connection:  
         public static bool TestForTcpDevice(IPAddress testIPAddress, uint testAddressPort)
         {
-            // The statics are shared, so two overlapping calls can overwrite each other's address
-            // and result.
             _ipTestAddressBytes = testIPAddress.GetAddressBytes();
             _ipTestAddressOK = false;
             _testAddressPort = testAddressPort;
