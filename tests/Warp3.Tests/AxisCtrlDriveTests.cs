@@ -48,8 +48,13 @@ namespace Warp3.Tests
             Thread.Sleep(100);
             Assert.Equal(stoppedAt, axisCtrl.GetPos(0));
 
+            axisCtrl.MoveConstant(0, 100000.0, 500.0, 500.0, 0.0);
+            Thread.Sleep(100);
             axisCtrl.SetEmgStop();
             Assert.True(axis0.StopMotionFlag);
+            int emergencyAt = axisCtrl.GetPos(0);
+            Thread.Sleep(300);
+            Assert.InRange(axisCtrl.GetPos(0) - emergencyAt, -300, 300);
             axisCtrl.ClearEmgStop();
             Assert.False(axis0.StopMotionFlag);
             axisCtrl.StopAll();
@@ -72,6 +77,9 @@ namespace Warp3.Tests
             Assert.True(axisCtrl.DisableDrive(0));
             Assert.False(axisCtrl.CheckDriveReady(0));
             Assert.True(axisCtrl.EnableDrive(true));
+            Assert.True(axisCtrl.CheckDriveReady(0));
+            Assert.True(axisCtrl.DisableDrive(1));
+            Assert.False(axisCtrl.CheckDriveReady(1));
             Assert.True(axisCtrl.CheckDriveReady(0));
 
             axisCtrl.SetAxisEnable(0, false);

@@ -18,13 +18,13 @@ namespace Warp3.Tests
             return components[0].Warp3Component;
         }
 
-        private static void WaitIdle(AxisCtrl axisCtrl)
+        private static void WaitIdle(AxisCtrl axisCtrl, int address = 0)
         {
-            for (int i = 0; i < 200 && !axisCtrl.IsNodeIdle(0); i++)
+            for (int i = 0; i < 200 && !axisCtrl.IsNodeIdle(address); i++)
             {
                 Thread.Sleep(20);
             }
-            Assert.True(axisCtrl.IsNodeIdle(0));
+            Assert.True(axisCtrl.IsNodeIdle(address));
         }
 
         [Fact]
@@ -46,6 +46,11 @@ namespace Warp3.Tests
             WaitIdle(axisCtrl);
             axisCtrl.MoveRelativeEx(0, -500, (ushort)MMAxisMoveProfile.Trapezoidal, Velocity, Accel, Accel, 0.0);
             WaitIdle(axisCtrl);
+            // Axis 1 moves from its own position, whatever the thread's current axis.
+            int axis1At = axisCtrl.GetPos(1);
+            axisCtrl.MoveRelative(1, 1500, Velocity, Accel, Accel, 0.0);
+            WaitIdle(axisCtrl, 1);
+            Assert.Equal(axis1At + 1500, axisCtrl.GetPos(1));
             axisCtrl.Address = 0;
             Assert.Equal(-1000, axisCtrl.GetPos(0));
             Assert.Equal(-1000, axisCtrl.GetActualPosition());

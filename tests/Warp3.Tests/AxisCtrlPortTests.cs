@@ -19,6 +19,7 @@ namespace Warp3.Tests
 
             Assert.True(axisCtrl.ClosePort());
             Assert.Throws<COMException>(() => axisCtrl.GetAxisEnable(0));
+            Assert.Throws<COMException>(() => axisCtrl.IsNodeIdle(0));
         }
 
         [Fact]

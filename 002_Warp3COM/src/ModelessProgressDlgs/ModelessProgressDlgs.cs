@@ -166,6 +166,7 @@ namespace ModelessProgressDlgs
 		
 		public void Show(String titleText, bool enableCancelButton, int totalStepsInProgressBar)
 		{
+				Close();
 				dlgForm = new CSimpleProgressDlg();
             
                 if (dlgForm != null)

@@ -96,10 +96,10 @@ namespace Warp3COM
       /// </summary>
       private static Int32 _globalInstanceCnt = 0;
       /// <summary>
-      /// Holds every instance created in this process for the process lifetime. Instances are added
-      /// in the constructor and never removed.
+      /// Weak references to every instance created in this process. Instances are added in the
+      /// constructor and never removed, but the list does not keep them from being finalized.
       /// </summary>
-      private static List<AxisCtrl> _allClassInstances;
+      private static List<WeakReference> _allClassInstances;
       /// <summary>
       /// Shared by all instances. It starts at Error and is only replaced when a configuration file
       /// is loaded in CreateMM4ComponentsForLegacyDLL, so the last instance to load its
@@ -165,7 +165,7 @@ namespace Warp3COM
       {
          // Runs once per process, before the first instance is constructed.
          Trace.WriteLine("Warp3COM.DLL loaded.");
-         _allClassInstances = new List<AxisCtrl>();
+         _allClassInstances = new List<WeakReference>();
          Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
          Trace.WriteLine(" Version " + version);
 
@@ -192,7 +192,7 @@ namespace Warp3COM
          Trace.WriteLine("Northwind Controls Corp. Warp3COM.DLL. Legacy COM library for Warp3 Servo Controllers (instance "
                          + _dllClassInstanceIndex + ").");
 
-         _allClassInstances.Add(this);
+         _allClassInstances.Add(new WeakReference(this));
          _commSettings = "TCP/IP mode";
          _progressDlg = new ModelessProgressDlgs.CProgressDlg();
          _progressDlg.preTitle = "Warp3COM: ";
@@ -590,8 +590,7 @@ namespace Warp3COM
             try
             {
                TraceFuncCall();
-               // Acts on the calling thread's current axis. iAddress is not used.
-               IWarp axis = GetCurrentAxis();
+               IWarp axis = GetValidAxisObject(iAddress);
                MMAxis.MMAxisMotionResult result = axis.ClearErrors();
 
                // The brake is applied before the clear result is checked, so a failed clear still
@@ -721,10 +720,10 @@ namespace Warp3COM
             IWarp axis;
             try
             {
-               // GetIdle's result is not checked before bState is returned. The query-result check
-               // after the catch block only runs if the try did not return.
+               // A failed query throws here; the catch block rewraps it.
                axis = GetValidAxisObject(iAddress);
                result = axis.GetIdle(out bState);
+               ThrowCOMExceptionOnBadQueryResult(result, "GetIdle");
                TraceFuncCall(TraceLevel.Info, String.Format("Axis '{0}' IsNodeIdle = {1}", axis.Name, bState));
                return bState;
             }
@@ -877,8 +876,8 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall(TraceLevel.Info, "Address = " + Address + ", distance = " + lngPos);
-            // The distance is relative. MoveRelativeEx adds the current position of the thread's
-            // current axis to it.
+            // The distance is relative. MoveRelativeEx adds the current position of the axis at
+            // iAddress to it.
             return MoveRelativeEx(iAddress, lngPos, 0, dblVelocity, dblAccel, dblDecel, dblJerk);
          }
       }
@@ -915,9 +914,8 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall();
-            // Only sets the flags. With stopAxisDirectly left false, no stop command is sent to
-            // the drives directly.
-            SetAllStopMotionFlags(true);
+            // Sets the flags and sends the stop command to the drives directly.
+            SetAllStopMotionFlags(true, true);
             return true;
          }
       }
@@ -1026,8 +1024,8 @@ namespace Warp3COM
             TraceFuncCall();
             try
             {
-               // The same flag-only stop as SetEmgStop.
-               SetAllStopMotionFlags(true);
+               // The same stop as SetEmgStop.
+               SetAllStopMotionFlags(true, true);
                return true;
             }
             catch (Exception e)
@@ -1360,10 +1358,9 @@ namespace Warp3COM
          lock (_lockObject)
          {
             TraceFuncCall(TraceLevel.Info);
-            // The target is the current position of the calling thread's current axis plus lngPos,
-            // which may belong to a different axis from iAddress. Both values are Int32, so the
-            // sum wraps on overflow.
-            return MoveAbsoluteEx(iAddress, lngPos + GetActualPosition(),
+            // The target is the current position of the axis at iAddress plus lngPos. Both values
+            // are Int32, so the sum wraps on overflow.
+            return MoveAbsoluteEx(iAddress, lngPos + GetPos(iAddress),
                                   intProfileMode, velocity, accel, decel, jerk);
          }
       }
