@@ -96,6 +96,7 @@ namespace Warp3Core
                     catch (Exception e)
                     {
                         Trace.WriteLine("Warning: Could not unpack resources: " + e.Message);
+                        throw;
                     }
                     finally
                     {

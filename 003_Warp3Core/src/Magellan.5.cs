@@ -104,9 +104,7 @@ namespace Warp3Core
             {
                 InitCmdTimer();
                 SetPMDError(PMDGetAxisOutMask(axisHandle.GetHandle(), ref sourceAxis, ref sourceRegister, ref selectionMask, ref senseMask));
-                // Only the axis number is passed to the report even though the format names four
-                // values.
-                ProcessCmdResult("dxxx", sourceAxis);
+                ProcessCmdResult("dxxx", sourceAxis, sourceRegister, selectionMask, senseMask);
             }
         }
 
@@ -394,37 +392,39 @@ namespace Warp3Core
             {
                 InitCmdTimer();
                 SetPMDError(PMDPeriphRead(hInputPeriph, unmanagedPointer, offset, length));
-                // Checked before copying, so if ProcessCmdResult throws, the copy and the free
-                // below are skipped and the unmanaged buffer is not released.
-                ProcessCmdResult("");
+                // Copied and freed before the result is checked, so a throwing ProcessCmdResult
+                // cannot leak the unmanaged buffer.
                 Marshal.Copy(unmanagedPointer, managedArray, 0, (int)length);
                 Marshal.FreeHGlobal(unmanagedPointer);
+                ProcessCmdResult("");
                 return managedArray;
             }
         }
 
         /// <summary>
-        /// Unlike the other commands this overload takes no lock, so it relies on callers not
-        /// interleaving it with other commands on the same device handle.
+        /// Takes the same lock as the other commands, so it cannot interleave with them.
         /// </summary>
         protected void DeviceSetDefault(PMDDefaultsEnum defaultToRead, byte[] data, uint length, bool skipProcessCmd = false)
         {
-            //Setup parameters
-            var unmanagedPointer = Marshal.AllocHGlobal(data.Length);
-            Marshal.Copy(data, 0, unmanagedPointer, data.Length);
+            lock (LockObject)
+            {
+                //Setup parameters
+                var unmanagedPointer = Marshal.AllocHGlobal(data.Length);
+                Marshal.Copy(data, 0, unmanagedPointer, data.Length);
 
-            InitCmdTimer();
-            // Goes to the core device handle, not the axis handle, because stored defaults belong
-            // to the device rather than to one axis.
-            SetPMDError(PMDDeviceSetDefault(CoreDeviceHandle.GetHandle(), (uint)defaultToRead, unmanagedPointer, length));
-            Marshal.FreeHGlobal(unmanagedPointer);
+                InitCmdTimer();
+                // Goes to the core device handle, not the axis handle, because stored defaults belong
+                // to the device rather than to one axis.
+                SetPMDError(PMDDeviceSetDefault(CoreDeviceHandle.GetHandle(), (uint)defaultToRead, unmanagedPointer, length));
+                Marshal.FreeHGlobal(unmanagedPointer);
 
-            // UpdateCmdResult records the outcome without the full processing, for callers that
-            // must tolerate a failure here, such as probing a default that may not be stored yet.
-            if (skipProcessCmd)
-                UpdateCmdResult("");
-            else
-                ProcessCmdResult("");
+                // UpdateCmdResult records the outcome without the full processing, for callers that
+                // must tolerate a failure here, such as probing a default that may not be stored yet.
+                if (skipProcessCmd)
+                    UpdateCmdResult("");
+                else
+                    ProcessCmdResult("");
+            }
         }
 
         protected void DeviceSetDefault(PMDDefaultsEnum defaultToRead, uint data, bool skipProcessCmd = false)
@@ -448,15 +448,16 @@ namespace Warp3Core
             {
                 InitCmdTimer();
                 SetPMDError(PMDDeviceGetDefault(CoreDeviceHandle.GetHandle(), (uint)defaultToRead, unmanagedPointer, (uint)dataSize));
+                // Copied and freed before the result is checked, so a throwing ProcessCmdResult
+                // cannot leak the buffer. When skipProcessCmd is true the bytes are returned even
+                // after a failed command, so they may be whatever the native side left there.
+                Marshal.Copy(unmanagedPointer, managedArray, 0, (int)dataSize);
+                Marshal.FreeHGlobal(unmanagedPointer);
+
                 if(skipProcessCmd)
                     UpdateCmdResult("");
                 else
                     ProcessCmdResult("");
-
-                // When skipProcessCmd is true the buffer is copied even after a failed command, so
-                // the returned bytes may be whatever the native side left there.
-                Marshal.Copy(unmanagedPointer, managedArray, 0, (int)dataSize);
-                Marshal.FreeHGlobal(unmanagedPointer);
 
                 return managedArray;
             }

@@ -30,19 +30,23 @@ namespace Warp3Core
 		/// <returns>number of total users</returns>
 		public int AddUser(object newUser)
 		{
-			// Adding the same object twice or passing null does not change the count.
-			if (newUser != null && !users.Contains(newUser))
+			// Handles add and remove themselves from any thread, the finalizer thread included.
+			lock (this.users)
 			{
-				users.Add(newUser);
+				// Adding the same object twice or passing null does not change the count.
+				if (newUser != null && !users.Contains(newUser))
+				{
+					users.Add(newUser);
 
-				// Stop finalizing while users exist
-				// https://msdn.microsoft.com/en-us/library/system.gc.suppressfinalize.aspx
-				if (this.LockCount == 1)
-					GC.SuppressFinalize(StaticLibraryDisposal.Instance);
+					// Stop finalizing while users exist
+					// https://msdn.microsoft.com/en-us/library/system.gc.suppressfinalize.aspx
+					if (this.LockCount == 1)
+						GC.SuppressFinalize(StaticLibraryDisposal.Instance);
+				}
+
+				// For information
+				return this.LockCount;
 			}
-
-			// For information
-			return this.LockCount;
 		}
 
 		/// <summary>
@@ -52,27 +56,30 @@ namespace Warp3Core
 		/// <returns>number of total users</returns>
 		public int RemoveUser(object oldUser)
 		{
-			// Unknown users are ignored, so an extra RemoveUser does not drop the count.
-			if (oldUser != null && users.Contains(oldUser))
+			lock (this.users)
 			{
-				users.Remove(oldUser);
-
-				// Ready to finalize as soon as possible
-				if (this.LockCount == 0)
+				// Unknown users are ignored, so an extra RemoveUser does not drop the count.
+				if (oldUser != null && users.Contains(oldUser))
 				{
-					// Break circular dependency of only finalizing once all users are gone
-					this.DeleteStaticLibrary();
+					users.Remove(oldUser);
 
-					// Finalize this instance
-					GC.ReRegisterForFinalize(StaticLibraryDisposal.Instance);
-					// A forced collection runs whenever the last user leaves, which happens inside
-					// a finalizer for handle users.
-					GC.Collect();
+					// Ready to finalize as soon as possible
+					if (this.LockCount == 0)
+					{
+						// Break circular dependency of only finalizing once all users are gone
+						this.DeleteStaticLibrary();
+
+						// Finalize this instance
+						GC.ReRegisterForFinalize(StaticLibraryDisposal.Instance);
+						// A forced collection runs whenever the last user leaves, which happens inside
+						// a finalizer for handle users.
+						GC.Collect();
+					}
 				}
-			}
 
-			// For information
-			return this.LockCount;
+				// For information
+				return this.LockCount;
+			}
 		}
 
 		/// <summary>

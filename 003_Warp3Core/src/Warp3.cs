@@ -1192,11 +1192,17 @@ namespace Warp3Core
                         }
                     }
 
-                    ushort inputMask = (ushort)this.PeriphRead(this.magellanConnectionHelper.InputsPeriphHandle.GetHandle(), 0, 1)[0];
-
-                    if (bOwnPeriphHandle)
+                    ushort inputMask;
+                    try
                     {
-                        this.magellanConnectionHelper.InputsPeriphHandle.Close();
+                        inputMask = (ushort)this.PeriphRead(this.magellanConnectionHelper.InputsPeriphHandle.GetHandle(), 0, 1)[0];
+                    }
+                    finally
+                    {
+                        if (bOwnPeriphHandle)
+                        {
+                            this.magellanConnectionHelper.InputsPeriphHandle.Close();
+                        }
                     }
 
                     bitValue = (inputMask & (0x1 << bitIndex)) == 0;
@@ -1238,11 +1244,16 @@ namespace Warp3Core
                     }
                 }
 
-                this.PeriphWrite(this.magellanConnectionHelper.OutputsPeriphHandle.GetHandle(), new short[] { (short)outputMask }, 0, 1);
-
-                if (bOwnPeripherialHandle)
+                try
                 {
-                    this.magellanConnectionHelper.OutputsPeriphHandle.Close();
+                    this.PeriphWrite(this.magellanConnectionHelper.OutputsPeriphHandle.GetHandle(), new short[] { (short)outputMask }, 0, 1);
+                }
+                finally
+                {
+                    if (bOwnPeripherialHandle)
+                    {
+                        this.magellanConnectionHelper.OutputsPeriphHandle.Close();
+                    }
                 }
             }
         }
@@ -1765,6 +1776,12 @@ namespace Warp3Core
                                                  status);
 
                     System.Threading.Thread.Sleep(_moveToHomeMotionCompleteLoopIntervalMS);
+
+                    if (this._stopMotionFlag)
+                    {
+                        this.TraceMsg(TraceMsgLevel.TraceChatter, "StopMotion flag is active in MoveToStop.");
+                        motionResult = MMAxisMotionResult.StopMotionFlag;
+                    }
                 }
                 while (motionResult == MMAxisMotionResult.InMotion);
 
@@ -1885,6 +1902,12 @@ namespace Warp3Core
                                                  status);
 
                     System.Threading.Thread.Sleep(_moveToHomeMotionCompleteLoopIntervalMS);
+
+                    if (this._stopMotionFlag)
+                    {
+                        this.TraceMsg(TraceMsgLevel.TraceChatter, "StopMotion flag is active in MoveToIndex.");
+                        motionResult = MMAxisMotionResult.StopMotionFlag;
+                    }
                 }
                 while (motionResult == MMAxisMotionResult.InMotion);
 
@@ -2299,7 +2322,7 @@ namespace Warp3Core
                 {
                     MMAxisStatusEventArgs args = new MMAxisStatusEventArgs(
                                                         this.CountsToMm(this.GetActualPosition()),
-                                                        this.CountsToMm(this.GetActualVelocity()),
+                                                        this.RawVelocityToMmPerSec(this.GetActualVelocity()),
                                                         this.CountsToMm(this.GetPositionError()),
                                                         this.MotorCommandToRMSAmps(this.GetActiveMotorCommand()),
                                                         IsInMotion(activityStatus),
@@ -3805,46 +3828,52 @@ namespace Warp3Core
                 DateTime nowTime = System.DateTime.Now;
                 DateTime timeout = nowTime.AddSeconds(timeoutSeconds);
 
-                do
+                // The flag is cleared however the loop ends, a throwing controller read included.
+                try
                 {
-                    queryResult = this.GetAxisReady(out result);
-
-                    if (queryResult != MMAxisQueryResult.OK)
+                    do
                     {
-                        this.TraceMsg(TraceMsgLevel.TraceErrors, "WaitReady failed to read axis state: " + result.ToString());
-                        break;
-                    }
+                        queryResult = this.GetAxisReady(out result);
 
-                    nowTime = System.DateTime.Now;
-                    if (timeout <= nowTime)
-                    {
-                        bTimedOut = true;
-                        this.TraceMsg(TraceMsgLevel.TraceWarnings, "WaitReady timed out.");
-                        break;
-                    }
+                        if (queryResult != MMAxisQueryResult.OK)
+                        {
+                            this.TraceMsg(TraceMsgLevel.TraceErrors, "WaitReady failed to read axis state: " + result.ToString());
+                            break;
+                        }
 
-                    if (this._stopMotionFlag)
-                    {
-                        TraceMsg(TraceMsgLevel.TraceChatter, "StopMotion flag is active in WaitReady.");
-                        break;
-                    }
+                        nowTime = System.DateTime.Now;
+                        if (timeout <= nowTime)
+                        {
+                            bTimedOut = true;
+                            this.TraceMsg(TraceMsgLevel.TraceWarnings, "WaitReady timed out.");
+                            break;
+                        }
 
-                    // A timeout of zero polls exactly once and returns the current state.
-                    if (timeoutSeconds == 0)
-                    {
-                        break;
-                    }
+                        if (this._stopMotionFlag)
+                        {
+                            TraceMsg(TraceMsgLevel.TraceChatter, "StopMotion flag is active in WaitReady.");
+                            break;
+                        }
 
-                    Thread.Sleep(msWait);
+                        // A timeout of zero polls exactly once and returns the current state.
+                        if (timeoutSeconds == 0)
+                        {
+                            break;
+                        }
 
-                    if (doEvents)
-                    {
-                        System.Windows.Forms.Application.DoEvents();
+                        Thread.Sleep(msWait);
+
+                        if (doEvents)
+                        {
+                            System.Windows.Forms.Application.DoEvents();
+                        }
                     }
+                    while (result == MMAxisMotionResult.InMotion);
                 }
-                while (result == MMAxisMotionResult.InMotion);
-
-                this.inWaitReady = false;
+                finally
+                {
+                    this.inWaitReady = false;
+                }
                 {
                     if (this._stopMotionFlag)
                     {
@@ -4810,14 +4839,20 @@ namespace Warp3Core
                     }
 
                     // Pulse the brake output on, off and on again to release the brake.
-                    this.SetOutput(5, true, false);
-                    Thread.Sleep(10);
+                    try
+                    {
+                        this.SetOutput(5, true, false);
+                        Thread.Sleep(10);
 
-                    this.SetOutput(5, false, false);
-                    Thread.Sleep(10);
+                        this.SetOutput(5, false, false);
+                        Thread.Sleep(10);
 
-                    this.SetOutput(5, true, false);
-                    this.magellanConnectionHelper.OutputsPeriphHandle.Close();
+                        this.SetOutput(5, true, false);
+                    }
+                    finally
+                    {
+                        this.magellanConnectionHelper.OutputsPeriphHandle.Close();
+                    }
                 }
                 else
                 {

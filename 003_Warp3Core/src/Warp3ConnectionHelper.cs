@@ -219,8 +219,8 @@ namespace Warp3Core
                             ConnectionState = MagellanConnectionState.FailedDeviceVersion;
                             Trace.WriteLine("  Error getting device version: " + err);
                             m_LastConnectionError = "Error getting device version: " + err;
-                            // This return skips the cleanup below, so the peripheral and device
-                            // stay open after a version error.
+                            CoreDeviceHandle.Close();
+                            TcpPeriphHandle.Close();
                             return false;
                         }
                     }
@@ -264,6 +264,14 @@ namespace Warp3Core
                     }
                     else
                         CloseConnection();
+                }
+
+                // CloseConnection closes no peripheral before ConnectionType is set, so an owned
+                // device and peripheral are closed here.
+                if (sharedConnectionHelper == null)
+                {
+                    CoreDeviceHandle.Close();
+                    TcpPeriphHandle.Close();
                 }
             }
 
@@ -312,6 +320,7 @@ namespace Warp3Core
 
             if (!success)
             {
+                AxisHandle.Close();
                 CoreDeviceHandle.Close();
                 Rs232PeriphHandle.Close();
             }

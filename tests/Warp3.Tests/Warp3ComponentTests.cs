@@ -81,8 +81,12 @@ namespace Warp3.Tests
         {
             IMMAxis axis = Create();
             double position;
+            double fastest = 0;
+            axis.axisStatusEventHandler += (sender, e) => fastest = Math.Max(fastest, Math.Abs(e.Velocity));
 
             Assert.Equal(MMAxisMotionResult.OKReady, axis.Home());
+            // The status events report the homing speed in mm/s.
+            Assert.InRange(fastest, 10.0, 20.5);
             axis.GetCurrentPosition(out position);
             Assert.Equal(0.0, position);
 
@@ -118,6 +122,34 @@ namespace Warp3.Tests
             Assert.Equal(MMAxisMotionResult.OKReady, axis.BrakeOff());
             Assert.Equal(MMAxisMotionResult.NotSupported, axis.QueueMoveTo(instruction));
             Assert.Equal(MMAxisMotionResult.NotSupported, axis.ClearQueueMove());
+            Close(axis);
+        }
+
+        [Fact]
+        public void StopMotion_EndsAHomeThatSearchesForAStopOrAnIndex()
+        {
+            IMMAxis axis = Create();
+            var settings = ((Warp3Core.Warp3)axis).ConfigurationSettings;
+            Assert.Equal(MMAxisMotionResult.OKReady, axis.Home());
+            axis.MoveTo(MMAxisMoveProfile.Trapezoidal, 0.5, 20, 200, 200, 0);
+            Assert.Equal(MMAxisMotionResult.OKReady, axis.WaitReady(5));
+            MMAxisHomeTo method = settings.HomeMethod;
+            double velocity = settings.HomeVelocity;
+            settings.HomeVelocity = 0.1;
+
+            // At 0.1 mm/s the stop and the next index (0.5 mm away) lie seconds off.
+            foreach (MMAxisHomeTo searchFor in new[] { MMAxisHomeTo.Stop, MMAxisHomeTo.Index })
+            {
+                settings.HomeMethod = searchFor;
+                var stopper = new Thread(() => { Thread.Sleep(500); axis.StopMotion(); });
+                var started = DateTime.Now;
+                stopper.Start();
+                Assert.NotEqual(MMAxisMotionResult.OKReady, axis.Home());
+                stopper.Join();
+                Assert.True(DateTime.Now - started < TimeSpan.FromSeconds(2), searchFor + " went on after StopMotion");
+            }
+            settings.HomeMethod = method;
+            settings.HomeVelocity = velocity;
             Close(axis);
         }
 
