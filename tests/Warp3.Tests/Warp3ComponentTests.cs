@@ -81,12 +81,8 @@ namespace Warp3.Tests
         {
             IMMAxis axis = Create();
             double position;
-            double fastest = 0;
-            axis.axisStatusEventHandler += (sender, e) => fastest = Math.Max(fastest, Math.Abs(e.Velocity));
 
             Assert.Equal(MMAxisMotionResult.OKReady, axis.Home());
-            // The status events report the homing speed in mm/s.
-            Assert.InRange(fastest, 10.0, 20.5);
             axis.GetCurrentPosition(out position);
             Assert.Equal(0.0, position);
 
@@ -126,7 +122,7 @@ namespace Warp3.Tests
         }
 
         [Fact]
-        public void StopMotion_EndsAHomeThatSearchesForAStopOrAnIndex()
+        public void StopMotion_EndsAHomeThatSearchesForAStopOrAnIndex_WhoseStatusEventsReportItsSpeed()
         {
             IMMAxis axis = Create();
             var settings = ((Warp3Core.Warp3)axis).ConfigurationSettings;
@@ -136,6 +132,8 @@ namespace Warp3.Tests
             MMAxisHomeTo method = settings.HomeMethod;
             double velocity = settings.HomeVelocity;
             settings.HomeVelocity = 0.1;
+            double fastest = 0;
+            axis.axisStatusEventHandler += (sender, e) => fastest = Math.Max(fastest, Math.Abs(e.Velocity));
 
             // At 0.1 mm/s the stop and the next index (0.5 mm away) lie seconds off.
             foreach (MMAxisHomeTo searchFor in new[] { MMAxisHomeTo.Stop, MMAxisHomeTo.Index })
@@ -148,6 +146,7 @@ namespace Warp3.Tests
                 stopper.Join();
                 Assert.True(DateTime.Now - started < TimeSpan.FromSeconds(2), searchFor + " went on after StopMotion");
             }
+            Assert.InRange(fastest, 0.05, 0.101);
             settings.HomeMethod = method;
             settings.HomeVelocity = velocity;
             Close(axis);
